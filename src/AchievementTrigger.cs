@@ -1,0 +1,34 @@
+/*
+ * Trigger volume that passes its AchievementName straight to the tracker's HitTrigger, skipping
+ * all condition checks, when the local player's car front enters it during multiplayer.
+ */
+using System.Runtime.CompilerServices;
+using VoxelBusters.NativePlugins;
+using VoxelBusters.Utility;
+
+public class AchievementTrigger : UnityEngine.MonoBehaviour
+{
+    public string AchievementName = string.Empty;
+
+    private void OnTriggerEnter(UnityEngine.Collider otherCollider)
+    {
+        if (!ControlScript.Instance.multiPlayer)
+        {
+            return;
+        }
+
+        if (otherCollider.name != "frontcol")
+        {
+            return;
+        }
+
+        // Assumes the collider sits two levels below the car root; a shallower hierarchy throws
+        // here.
+        if (otherCollider.gameObject.transform.parent.transform.parent.gameObject.tag != "PlayerCar" && ControlScript.Instance.multiPlayer)
+        {
+            return;
+        }
+
+        AchievementTriggerManager.Instance.HitTrigger(AchievementName);
+    }
+}
