@@ -1,0 +1,16 @@
+// The Unity player's part: registers the level builders, loads level 0 and runs frames.
+using System;
+using System.Globalization;
+using UnityEngine;
+
+public static class Program
+{
+	public static void Main(string[] args)
+	{
+		float seconds = args.Length > 0 ? float.Parse(args[0], CultureInfo.InvariantCulture) : 10f;
+		Levels.Register();
+		Player.LoadLevel(0);
+		Player.Run(seconds);
+		PlayerPrefs.Save();
+	}
+}

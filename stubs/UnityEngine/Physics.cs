@@ -1,0 +1,187 @@
+// Stand-in for Unity's physics components: bodies keep their state and take impulses; no solver, no contacts.
+using System;
+
+namespace UnityEngine
+{
+	public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+
+	public class Rigidbody : Component
+	{
+		public Vector3 velocity;
+		public Vector3 angularVelocity;
+		public float mass = 1f;
+		public float drag;
+		public float angularDrag = 0.05f;
+		public bool isKinematic;
+		public bool useGravity = true;
+		public bool detectCollisions = true;
+		public Vector3 centerOfMass;
+
+		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
+		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
+
+		Vector3 Change(Vector3 force, ForceMode mode)
+		{
+			switch (mode)
+			{
+				case ForceMode.Impulse: return force / mass;
+				case ForceMode.VelocityChange: return force;
+				case ForceMode.Acceleration: return force * Time.deltaTime;
+				default: return force * Time.deltaTime / mass;
+			}
+		}
+
+		public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
+		public void AddForce(Vector3 force, ForceMode mode) { if (!isKinematic) velocity += Change(force, mode); }
+		public void AddRelativeForce(Vector3 force) { AddForce(transform.TransformDirection(force), ForceMode.Force); }
+		public void AddRelativeForce(Vector3 force, ForceMode mode) { AddForce(transform.TransformDirection(force), mode); }
+		public void AddTorque(Vector3 torque) { AddTorque(torque, ForceMode.Force); }
+		public void AddTorque(Vector3 torque, ForceMode mode) { if (!isKinematic) angularVelocity += Change(torque, mode); }
+		public void AddRelativeTorque(Vector3 torque) { AddTorque(transform.TransformDirection(torque), ForceMode.Force); }
+		public void AddRelativeTorque(Vector3 torque, ForceMode mode) { AddTorque(transform.TransformDirection(torque), mode); }
+		public void AddForceAtPosition(Vector3 force, Vector3 position) { AddForceAtPosition(force, position, ForceMode.Force); }
+		public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode)
+		{
+			AddForce(force, mode);
+			AddTorque(Vector3.Cross(position - transform.TransformPoint(centerOfMass), force), mode);
+		}
+		public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius) { AddExplosionForce(explosionForce, explosionPosition, explosionRadius, 0f, ForceMode.Force); }
+		public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier) { AddExplosionForce(explosionForce, explosionPosition, explosionRadius, upwardsModifier, ForceMode.Force); }
+		public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier, ForceMode mode)
+		{
+			Vector3 from = explosionPosition - Vector3.up * upwardsModifier;
+			Vector3 d = transform.position - from;
+			float distance = d.magnitude;
+			if (explosionRadius > 0 && distance > explosionRadius) return;
+			float falloff = explosionRadius > 0 ? 1f - distance / explosionRadius : 1f;
+			Vector3 dir = distance > 0 ? d / distance : Vector3.up;
+			AddForce(dir * explosionForce * falloff, mode);
+		}
+		public Vector3 GetPointVelocity(Vector3 worldPoint)
+		{
+			return velocity + Vector3.Cross(angularVelocity, worldPoint - transform.TransformPoint(centerOfMass));
+		}
+		public Vector3 GetRelativePointVelocity(Vector3 relativePoint) { return GetPointVelocity(transform.TransformPoint(relativePoint)); }
+		public void MovePosition(Vector3 p) { transform.position = p; }
+		public void MoveRotation(Quaternion r) { transform.rotation = r; }
+	}
+
+	public class Rigidbody2D : Component
+	{
+		public Vector2 velocity;
+		public bool isKinematic;
+	}
+
+	public class PhysicMaterial : Object { }
+
+	public class Collider : Component
+	{
+		internal bool isEnabled = true;
+		public bool enabled { get { return isEnabled; } set { isEnabled = value; } }
+		public bool isTrigger;
+		public PhysicMaterial material;
+		public Rigidbody attachedRigidbody
+		{
+			get
+			{
+				for (Transform t = transform; t != null; t = t.parent)
+					if (t.GetComponent<Rigidbody>() != null) return t.GetComponent<Rigidbody>();
+				return null;
+			}
+		}
+	}
+	public class BoxCollider : Collider { public Vector3 center; public Vector3 size = Vector3.one; }
+	public class SphereCollider : Collider { public Vector3 center; public float radius = 0.5f; }
+	public class CapsuleCollider : Collider { public Vector3 center; public float radius = 0.5f; public float height = 2f; public int direction = 1; }
+	public class MeshCollider : Collider { public Mesh sharedMesh; public bool convex; }
+
+	public struct WheelFrictionCurve
+	{
+		public float extremumSlip, extremumValue, asymptoteSlip, asymptoteValue, stiffness;
+	}
+
+	public struct JointSpring { public float spring, damper, targetPosition; }
+
+	public struct WheelHit
+	{
+		public Collider collider;
+		public Vector3 point, normal, forwardDir, sidewaysDir;
+		public float force, forwardSlip, sidewaysSlip;
+	}
+
+	public class WheelCollider : Collider
+	{
+		public float motorTorque, brakeTorque, steerAngle;
+		public float radius = 0.5f;
+		public float suspensionDistance = 0.1f;
+		public float mass = 1f;
+		public float rpm;
+		public Vector3 center;
+		public JointSpring suspensionSpring;
+		public WheelFrictionCurve forwardFriction, sidewaysFriction;
+		// the host sets the ground contact; null means the wheel is in the air
+		public WheelHit? groundHit;
+
+		public bool isGrounded { get { return groundHit.HasValue; } }
+		public bool GetGroundHit(out WheelHit hit)
+		{
+			hit = groundHit ?? default(WheelHit);
+			return groundHit.HasValue;
+		}
+	}
+
+	public struct ContactPoint
+	{
+		public Vector3 point, normal;
+		public Collider thisCollider, otherCollider;
+	}
+
+	public class Collision
+	{
+		public Collider collider;
+		public Vector3 relativeVelocity;
+		public ContactPoint[] contacts = new ContactPoint[0];
+		public GameObject gameObject { get { return collider == null ? null : collider.gameObject; } }
+		public Transform transform { get { return collider == null ? null : collider.transform; } }
+		public Rigidbody rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
+	}
+
+	public struct Ray
+	{
+		public Vector3 origin, direction;
+		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
+		public Vector3 GetPoint(float distance) { return origin + direction * distance; }
+	}
+
+	public struct RaycastHit
+	{
+		public Vector3 point, normal;
+		public float distance;
+		public Collider collider;
+		public Transform transform { get { return collider == null ? null : collider.transform; } }
+		public Rigidbody rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
+	}
+
+	public struct LayerMask
+	{
+		public int value;
+		public static implicit operator int(LayerMask m) { return m.value; }
+		public static implicit operator LayerMask(int v) { return new LayerMask { value = v }; }
+	}
+
+	public static class Physics
+	{
+		public static Vector3 gravity = new Vector3(0, -9.81f, 0);
+
+		public static bool Raycast(Vector3 origin, Vector3 direction) { return false; }
+		public static bool Raycast(Vector3 origin, Vector3 direction, float distance) { return false; }
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit) { hit = default(RaycastHit); return false; }
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float distance) { hit = default(RaycastHit); return false; }
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float distance, int layerMask) { hit = default(RaycastHit); return false; }
+		public static bool Raycast(Ray ray, out RaycastHit hit) { hit = default(RaycastHit); return false; }
+		public static bool Raycast(Ray ray, out RaycastHit hit, float distance) { hit = default(RaycastHit); return false; }
+		public static bool Raycast(Ray ray, out RaycastHit hit, float distance, int layerMask) { hit = default(RaycastHit); return false; }
+
+		internal static void Reset() { gravity = new Vector3(0, -9.81f, 0); }
+	}
+}
