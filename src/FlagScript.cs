@@ -253,7 +253,7 @@ public class FlagScript : Photon.MonoBehaviour
 
 		while (r == currentArrayPos)
 		{
-			if (RandomMatchmaker.Instance.gameMap == RandomMatchmaker.MapSelection.Classic)
+			if (RandomMatchmaker.Instance.gameMap == RandomMatchmaker.MapSelection.FOGArena)
 			{
 				r = Random.Range(0, spawnsClassicMap.Length);
 			}
@@ -277,7 +277,7 @@ public class FlagScript : Photon.MonoBehaviour
 
 		currentArrayPos = r;
 
-		if (RandomMatchmaker.Instance.gameMap == RandomMatchmaker.MapSelection.Classic)
+		if (RandomMatchmaker.Instance.gameMap == RandomMatchmaker.MapSelection.FOGArena)
 		{
 			flagPos = spawnsClassicMap[currentArrayPos];
 		}

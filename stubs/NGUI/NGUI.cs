@@ -38,6 +38,7 @@ public class UIButton : MonoBehaviour
 	public Color defaultColor = Color.white;
 	public Color hover = Color.white;
 	public Color pressed = Color.white;
+	public void UpdateColor(bool instant) { }
 }
 
 public class UISlider : MonoBehaviour

@@ -233,6 +233,7 @@ namespace UnityEngine
 		public Camera camera { get { return owner.camera; } }
 		public Light light { get { return owner.light; } }
 
+		public bool active { get { return owner.activeSelf; } set { owner.SetActive(value); } }
 		public bool CompareTag(string t) { return owner.tag == t; }
 		public T GetComponent<T>() { return owner.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return owner.GetComponent(type); }

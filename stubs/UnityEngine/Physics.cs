@@ -72,14 +72,15 @@ namespace UnityEngine
 		public bool isKinematic;
 	}
 
-	public class PhysicMaterial : Object { }
+	public class PhysicMaterial : Object { public float dynamicFriction = 0.6f, staticFriction = 0.6f; }
 
 	public class Collider : Component
 	{
 		internal bool isEnabled = true;
 		public bool enabled { get { return isEnabled; } set { isEnabled = value; } }
 		public bool isTrigger;
-		public PhysicMaterial material;
+		public PhysicMaterial material = new PhysicMaterial();
+		public bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) { hitInfo = default(RaycastHit); return false; }
 		public Rigidbody attachedRigidbody
 		{
 			get
@@ -90,6 +91,7 @@ namespace UnityEngine
 			}
 		}
 	}
+	public class TerrainCollider : Collider { }
 	public class BoxCollider : Collider { public Vector3 center; public Vector3 size = Vector3.one; }
 	public class SphereCollider : Collider { public Vector3 center; public float radius = 0.5f; }
 	public class CapsuleCollider : Collider { public Vector3 center; public float radius = 0.5f; public float height = 2f; public int direction = 1; }

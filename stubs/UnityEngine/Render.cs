@@ -10,10 +10,13 @@ namespace UnityEngine
 
 	public enum TextureWrapMode { Repeat, Clamp }
 
+	public enum FilterMode { Point, Bilinear, Trilinear }
+
 	public class Texture : Object
 	{
 		public int width = 1, height = 1;
 		public TextureWrapMode wrapMode;
+		public FilterMode filterMode = FilterMode.Bilinear;
 	}
 
 	public class Texture2D : Texture
@@ -71,6 +74,7 @@ namespace UnityEngine
 		public Vector3[] normals = new Vector3[0];
 		public int[] triangles = new int[0];
 		public Vector2[] uv = new Vector2[0];
+		public Color[] colors = new Color[0];
 		public void RecalculateNormals() { if (normals.Length != vertices.Length) normals = new Vector3[vertices.Length]; }
 		public void RecalculateBounds() { }
 		public void Clear() { vertices = new Vector3[0]; normals = new Vector3[0]; triangles = new int[0]; uv = new Vector2[0]; }
@@ -138,21 +142,34 @@ namespace UnityEngine
 		public float range = 10f;
 	}
 
-	public class Projector : Behaviour { public float orthographicSize = 1f; }
+	public class Projector : Behaviour { public float nearClipPlane = 0.1f, farClipPlane = 100f, aspectRatio = 1f, orthographicSize = 1f; }
 
 	public class ParticleSystem : Component
 	{
-		public float startSize = 1f, startLifetime = 5f, emissionRate = 10f, duration = 5f, startSpeed = 5f;
+		public float startSize = 1f, startLifetime = 5f, emissionRate = 10f, duration = 5f, startSpeed = 5f, gravityModifier;
 		public bool enableEmission = true, loop = true;
 		public Color startColor = Color.white;
 		bool playing;
 		public bool isPlaying { get { return playing; } }
+		public bool isStopped { get { return !playing; } }
 		public void Play() { playing = true; }
 		public void Stop() { playing = false; }
+		public void Clear() { }
 		public void Emit(int count) { }
 	}
 
 	public class Sprite : Object { }
+
+	public enum WrapMode { Default, Once, Loop, PingPong, ClampForever }
+
+	public class Animation : Behaviour
+	{
+		bool playing;
+		public WrapMode wrapMode;
+		public bool isPlaying { get { return playing; } }
+		public bool Play() { playing = true; return true; }
+		public void Stop() { playing = false; }
+	}
 
 	public class AudioClip : Object { public float length = 1f; }
 
@@ -160,7 +177,7 @@ namespace UnityEngine
 	{
 		bool playing;
 		public AudioClip clip;
-		public float volume = 1f, pitch = 1f, dopplerLevel = 1f;
+		public float volume = 1f, pitch = 1f, dopplerLevel = 1f, time;
 		public bool loop, mute, playOnAwake = true;
 		public bool isPlaying { get { return playing && enabled; } }
 		public void Play() { playing = true; }
@@ -186,7 +203,7 @@ namespace UnityEngine
 		public Color color = Color.white;
 	}
 
-	public class TerrainData : Object { }
+	public class TerrainData : Object { public PhysicMaterial physicMaterial = new PhysicMaterial(); }
 	public class Terrain : Component { public TerrainData terrainData = new TerrainData(); }
 
 	public static class Gizmos

@@ -1,3 +1,4 @@
+// Stand-in part of the studio web API (FOG.API): the signed-in user record it hands out.
 public class FOGUser
 {
 	public double userId;

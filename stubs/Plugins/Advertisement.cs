@@ -1,0 +1,37 @@
+// Stand-in for Unity Ads: always supported and ready; Show shows nothing and calls back at once.
+using System;
+
+namespace UnityEngine.Advertisements
+{
+	public enum ShowResult { Failed, Skipped, Finished }
+
+	public class ShowOptions
+	{
+		public Action<ShowResult> resultCallback;
+	}
+
+	public static class Advertisement
+	{
+		// What the next Show answers; the host or a test may set it. Player.Reset puts it back.
+		public static ShowResult nextResult = ShowResult.Finished;
+		public static bool allowPrecache;
+
+		static Advertisement() { Player.OnReset(() => { nextResult = ShowResult.Finished; allowPrecache = false; }); }
+
+		public static bool isSupported { get { return true; } }
+
+		public static void Initialize(string appId, bool testMode)
+		{
+			Debug.Log("Unity Ads: initialise " + appId + (testMode ? " (test mode)" : ""));
+		}
+
+		public static bool isReady() { return true; }
+
+		public static void Show(string zoneId, ShowOptions options)
+		{
+			ShowResult result = nextResult;
+			Debug.Log("Unity Ads: show " + (zoneId ?? "default zone") + " -> " + result);
+			if (options != null && options.resultCallback != null) options.resultCallback(result);
+		}
+	}
+}
