@@ -6,6 +6,8 @@ using UnityEngine;
 public static partial class Levels
 {
 	static readonly List<GameObject> roots = new List<GameObject>();
+	// roots the scene keeps inactive until the game turns them on
+	static readonly List<GameObject> sleeping = new List<GameObject>();
 
 	// the prefabs the scene's Inspector slots hold, by name
 	public static readonly Dictionary<string, GameObject> Prefabs = new Dictionary<string, GameObject>();
@@ -57,9 +59,9 @@ public static partial class Levels
 
 	static void Wake()
 	{
-		foreach (GameObject go in roots) Player.Fill(go);
-		foreach (GameObject go in roots.ToArray()) go.SetActive(true);
+		foreach (GameObject go in roots.ToArray()) if (!sleeping.Contains(go)) go.SetActive(true);
 		roots.Clear();
+		sleeping.Clear();
 	}
 
 	static void Level0()
@@ -85,6 +87,8 @@ public static partial class Levels
 		shop.iOSLink = "https://store.example/ios";
 		LevelObjects();
 		Interface();
+		Managers();
+		Services();
 		Wake();
 	}
 
@@ -119,17 +123,3 @@ public static partial class Levels
 	}
 }
 
-public static partial class Levels
-{
-	static GameObject ngui;
-
-	static void Interface()
-	{
-		ngui = Root("UI Root");
-		ngui.tag = "NGUI";
-		Path(ngui, "BonusDrop/CountdownLabel", typeof(UILabel));
-		Path(ngui, "BonusDrop/DropLabel", typeof(UILabel), typeof(BonusDropLabel)).GetComponent<BonusDropLabel>().textLabel = Path(ngui, "BonusDrop/DropLabel").GetComponent<UILabel>();
-		Path(ngui, "BonusDrop/faderLabel", typeof(UILabel), typeof(FaderLabel)).GetComponent<FaderLabel>().faderText = Path(ngui, "BonusDrop/faderLabel").GetComponent<UILabel>();
-		Path(ngui, "PulseButton", typeof(UIButton), typeof(ButtonPulse)).GetComponent<ButtonPulse>().button = Path(ngui, "PulseButton").GetComponent<UIButton>();
-	}
-}

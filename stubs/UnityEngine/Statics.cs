@@ -118,9 +118,18 @@ namespace UnityEngine
 	{
 		static void Write(string text, string trace, LogType type)
 		{
-			Console.WriteLine(text);
+			Console.WriteLine(type == LogType.Exception ? text + Environment.NewLine + GameFrames(trace) : text);
 			LogCallback(text, trace, type);
 		}
+		// the frames of the game's own code, as the player's log shows them
+		static string GameFrames(string trace)
+		{
+			List<string> lines = new List<string>();
+			foreach (string line in trace.Split('\n'))
+				if (line.Contains(" in ") && !line.Contains(" System.")) lines.Add(line.TrimEnd());
+			return string.Join(Environment.NewLine, lines);
+		}
+
 		static void LogCallback(string text, string trace, LogType type)
 		{
 			Application.LogCallback cb = Application.logCallback;
