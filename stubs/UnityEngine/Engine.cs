@@ -9,6 +9,7 @@ namespace UnityEngine
 	internal static class Engine
 	{
 		internal static readonly List<GameObject> objects = new List<GameObject>();
+		internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
 		static readonly List<KeyValuePair<Object, float>> pendingDestroy = new List<KeyValuePair<Object, float>>();
 		static readonly List<Invocation> invokes = new List<Invocation>();
 		internal static readonly List<Action> resetHooks = new List<Action>();
@@ -87,6 +88,7 @@ namespace UnityEngine
 		internal static void Added(Component c)
 		{
 			MonoBehaviour mb = c as MonoBehaviour;
+			if (mb != null) behaviours.Add(mb);
 			if (mb != null && c.gameObject.activeInHierarchy) Wake(mb);
 		}
 
@@ -135,10 +137,8 @@ namespace UnityEngine
 		static List<MonoBehaviour> Behaviours()
 		{
 			List<MonoBehaviour> list = new List<MonoBehaviour>();
-			foreach (GameObject go in objects.ToArray())
-				if (!go.destroyed && go.activeInHierarchy)
-					foreach (Component c in go.components.ToArray())
-						if (c is MonoBehaviour && Runs((MonoBehaviour)c)) list.Add((MonoBehaviour)c);
+			foreach (MonoBehaviour mb in behaviours.ToArray())
+				if (Runs(mb)) list.Add(mb);
 			return list;
 		}
 
@@ -246,6 +246,7 @@ namespace UnityEngine
 					MonoBehaviour mb = c as MonoBehaviour;
 					if (mb != null && active && mb.behaviourEnabled && mb.awoken) Message(mb, "OnDisable");
 					if (mb != null && mb.awoken) Message(mb, "OnDestroy");
+					if (mb != null) behaviours.Remove(mb);
 					c.destroyed = true;
 				}
 				go.destroyed = true;
@@ -259,6 +260,7 @@ namespace UnityEngine
 				MonoBehaviour mb = comp as MonoBehaviour;
 				if (mb != null && mb.gameObject.activeInHierarchy && mb.behaviourEnabled && mb.awoken) Message(mb, "OnDisable");
 				if (mb != null && mb.awoken) Message(mb, "OnDestroy");
+				if (mb != null) behaviours.Remove(mb);
 				comp.gameObject.components.Remove(comp);
 			}
 			obj.destroyed = true;
@@ -296,17 +298,15 @@ namespace UnityEngine
 
 		static void RunRoutines(bool endOfFrame)
 		{
-			foreach (GameObject go in objects.ToArray())
-				foreach (Component comp in go.components.ToArray())
+			foreach (MonoBehaviour mb in behaviours.ToArray())
+			{
+				if (mb.routines.Count == 0) continue;
+				foreach (Coroutine c in mb.routines.ToArray())
 				{
-					MonoBehaviour mb = comp as MonoBehaviour;
-					if (mb == null || mb.routines.Count == 0) continue;
-					foreach (Coroutine c in mb.routines.ToArray())
-					{
-						if (c.done || mb.destroyed || !go.activeInHierarchy) { mb.routines.Remove(c); c.done = true; continue; }
-						if (Ready(c, endOfFrame)) Step(c);
-					}
+					if (c.done || mb.destroyed || !mb.gameObject.activeInHierarchy) { mb.routines.Remove(c); c.done = true; continue; }
+					if (Ready(c, endOfFrame)) Step(c);
 				}
+			}
 		}
 
 		// ---- invokes ----
@@ -373,6 +373,7 @@ namespace UnityEngine
 				nc.owner = copy;
 				if (c is Behaviour) ((Behaviour)nc).behaviourEnabled = ((Behaviour)c).behaviourEnabled;
 				copy.components.Add(nc);
+				if (nc is MonoBehaviour) behaviours.Add((MonoBehaviour)nc);
 				map[c] = nc;
 			}
 			foreach (Transform child in source.transform.children)
@@ -408,6 +409,7 @@ namespace UnityEngine
 		{
 			foreach (GameObject go in objects.ToArray()) DestroyNow(go);
 			objects.Clear();
+			behaviours.Clear();
 			pendingDestroy.Clear();
 			invokes.Clear();
 			levelToLoad = -1;

@@ -187,9 +187,10 @@ namespace UnityEngine
 		public static GameObject Find(string name)
 		{
 			string[] path = name.Trim('/').Split('/');
-			foreach (GameObject go in Engine.Live())
+			foreach (GameObject go in Engine.objects)
 			{
-				if (!go.activeInHierarchy || go.name != path[path.Length - 1]) continue;
+				if (go.destroyed) continue;
+				if (go.name != path[path.Length - 1] || !go.activeInHierarchy) continue;
 				Transform t = go.transform;
 				bool ok = true;
 				for (int i = path.Length - 2; i >= 0 && ok; i--)
@@ -204,14 +205,15 @@ namespace UnityEngine
 		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
 		public static GameObject FindGameObjectWithTag(string tag)
 		{
-			GameObject[] all = FindGameObjectsWithTag(tag);
-			return all.Length > 0 ? all[0] : null;
+			foreach (GameObject go in Engine.objects)
+				if (go.tag == tag && !go.destroyed && go.activeInHierarchy) return go;
+			return null;
 		}
 		public static GameObject[] FindGameObjectsWithTag(string tag)
 		{
 			List<GameObject> list = new List<GameObject>();
-			foreach (GameObject go in Engine.Live())
-				if (go.activeInHierarchy && go.tag == tag) list.Add(go);
+			foreach (GameObject go in Engine.objects)
+				if (!go.destroyed && go.tag == tag && go.activeInHierarchy) list.Add(go);
 			return list.ToArray();
 		}
 	}
