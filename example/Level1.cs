@@ -5,6 +5,7 @@ using UnityEngine;
 public static partial class Levels
 {
 	static GameObject ngui;
+	static ControlScript control;
 
 	public static readonly string[] VehicleKeys = { "RWDCar", "Bike", "MonoBike", "Limo", "Mini", "MonsterTruck", "Tank", "3Wheeler", "Racer", "MuscleCar", "SportsCar", "LiteBike", "Hotrod", "Bus", "PumpkinKart", "Hoverboard" };
 	public static readonly string[] DisplayNames = { "RWD Car", "Bike", "MonoBike", "Limo", "Mini", "Monster Truck", "Tank", "3 Wheeler", "Racer", "Muscle Car", "Sports Car", "LiteBike", "Hotrod", "Bus", "Pumpkin Kart", "Hoverboard" };
@@ -51,6 +52,32 @@ public static partial class Levels
 		IdleWarning idle = Path(ngui, "IdleWarning", typeof(IdleWarning)).GetComponent<IdleWarning>();
 		Player.Fill(idle.gameObject);
 		idle.gameObject.SetActive(false);
+	}
+
+	// Each part of the game adds what its jobs need to the scene.
+	static partial void MenusScene();
+	static partial void ShopScene();
+	static partial void OnlineScene();
+	static partial void AchievementsScene();
+	static partial void ReportingScene();
+
+	// The five maps; the Classic map is on, the others wait for a game to switch to them.
+	static void Maps()
+	{
+		GameObject classic = Root("ClassicMap");
+		control.ClassicMap = classic;
+		control.BlockMap = Root("BlockMap");
+		control.MallMap = Root("MallMap");
+		control.ColiseumMap = Root("ColiseumMap");
+		control.AirportMap = Root("AirportMap");
+		sleeping.AddRange(new[] { control.BlockMap, control.MallMap, control.ColiseumMap, control.AirportMap });
+		control.StandardPickups = Child(classic, "StandardPickups");
+		control.BallPitBalls = Path(classic, "Ballpit/Balls");
+		control.FootballCones = Child(classic, "Cones");
+		RocketJump jump = Child(classic, "JumpPad", typeof(BoxCollider), typeof(RocketJump)).GetComponent<RocketJump>();
+		jump.GetComponent<BoxCollider>().isTrigger = true;
+		jump.controlScript = control;
+		control.jumpScript = jump;
 	}
 
 	static void Services()
@@ -100,7 +127,7 @@ public static partial class Levels
 			Model(Child(entry, PreviewNames[i]));
 		}
 
-		ControlScript control = Root("ControlScript", typeof(ControlScript)).GetComponent<ControlScript>();
+		control = Root("ControlScript", typeof(ControlScript)).GetComponent<ControlScript>();
 		control.mainCam = camera.transform;
 		control.hud = hud.transform;
 		control.PhotonObject = matchmakerObject;
@@ -109,6 +136,7 @@ public static partial class Levels
 		control.DebugVehicle = null;
 		GameObject cs = control.gameObject;
 		foreach (string preview in PreviewNames) Model(Path(cs, "GUIVehicles/" + preview));
+		foreach (string button in new[] { "ResetButton", "MenuButton", "CameraButton" }) Path(control.InGamePanel, button);
 		foreach (string item in new[] { "unlockall", "unlockpremium", "500credits", "2000credits", "5000credits" })
 		{
 			Path(cs, "StoreList/" + item + "/Cost", typeof(UILabel));
@@ -116,6 +144,7 @@ public static partial class Levels
 			Path(cs, "StoreList/" + item + "/BuyButton", typeof(UIButton));
 		}
 
+		Maps();
 		Manager<CurrencyManager>("CurrencyManager");
 		Manager<PlayerLevel>("PlayerLevel");
 		Manager<ColourManager>("ColourManager");

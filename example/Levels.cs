@@ -89,6 +89,12 @@ public static partial class Levels
 		Interface();
 		Managers();
 		Services();
+		VehiclesScene();
+		MenusScene();
+		ShopScene();
+		OnlineScene();
+		AchievementsScene();
+		ReportingScene();
 		Wake();
 	}
 
