@@ -145,7 +145,8 @@ public static partial class Levels
 		}
 
 		Maps();
-		Manager<CurrencyManager>("CurrencyManager");
+		CurrencyManager wallet = Manager<CurrencyManager>("CurrencyManager");
+		wallet.balanceLabels = new[] { Label<UILabel>("CreditsLabel"), Path(control.gameObject, "StoreList/CreditsLabel", typeof(UILabel)).GetComponent<UILabel>() };
 		Manager<PlayerLevel>("PlayerLevel");
 		Manager<ColourManager>("ColourManager");
 		OnlineVehicleManager vehicles = Root("OnlineVehicleManager", typeof(OnlineVehicleManager)).GetComponent<OnlineVehicleManager>();

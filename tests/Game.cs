@@ -1,12 +1,26 @@
 // Test helpers: a fresh player with level 1 built as the start builds it.
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 
 public static class Game
 {
+	static Dictionary<FieldInfo, object> firstValues;
+
+	// A fresh process: the game's statics back to their first values, the player and its saves empty.
 	public static void Fresh()
 	{
+		if (firstValues == null)
+		{
+			firstValues = new Dictionary<FieldInfo, object>();
+			foreach (Type type in typeof(ControlScript).Assembly.GetTypes())
+				if (!type.IsGenericTypeDefinition)
+					foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+						if (!f.IsLiteral && !f.IsInitOnly) firstValues[f] = f.GetValue(null);
+		}
+		foreach (KeyValuePair<FieldInfo, object> first in firstValues) first.Key.SetValue(null, first.Value);
 		Player.Reset();
 		PlayerPrefs.DeleteAll();
 		Levels.Register();
