@@ -149,7 +149,7 @@ namespace UnityEngine
 			{
 				again = false;
 				foreach (MonoBehaviour mb in Behaviours())
-					if (!mb.started && Runs(mb))
+					if (!mb.started && Runs(mb) && !mb.dying && !mb.gameObject.transform.root.gameObject.dying && !mb.gameObject.dying)
 					{
 						mb.started = true;
 						again = true;
@@ -231,7 +231,11 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void ScheduleDestroy(Object obj, float at) { pendingDestroy.Add(new KeyValuePair<Object, float>(obj, at)); }
+		internal static void ScheduleDestroy(Object obj, float at)
+		{
+			pendingDestroy.Add(new KeyValuePair<Object, float>(obj, at));
+			if (at <= Time.time) obj.dying = true;
+		}
 
 		internal static void DestroyNow(Object obj)
 		{

@@ -11,6 +11,7 @@ namespace UnityEngine
 		internal readonly int instanceId = ++nextId;
 		internal bool destroyed;
 		internal bool keepOnLoad;
+		internal bool dying;
 		string objectName = "";
 
 		public virtual string name { get { return objectName; } set { objectName = value; } }
