@@ -173,7 +173,7 @@ public class AchievementTriggerManager : UnityEngine.MonoBehaviour
             AchievementManager.Instance.CheckAchievement(achievementName);
         }
 
-        if (achievementName == "It's Not The Size That Counts" && CurrentVehicle == Vehicles.Limo && GameWon)
+        if (achievementName == "It's Not The Size That Counts" && CurrentVehicle == Vehicles.Mini && GameWon)
         {
             AchievementManager.Instance.CheckAchievement(achievementName);
         }
