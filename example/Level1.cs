@@ -80,6 +80,21 @@ public static partial class Levels
 		control.jumpScript = jump;
 	}
 
+	// The main menu's own root, which play turns off: the menus' previews and lists live under it.
+	static void FlatUserInterface()
+	{
+		GameObject flat = Path(ngui, "FlatUI");
+		GameObject menu = roots.Find(go => go.name == "MainMenuManager");
+		GameObject matchmaker = roots.Find(go => go.name == "RandomMatchmaker");
+		GameObject purchases = roots.Find(go => go.name == "PurchaseManager");
+		menu.GetComponent<MainMenuManager>().FlatUI = flat;
+		matchmaker.GetComponent<RandomMatchmaker>().FlatUI = flat;
+		foreach (Transform part in new[] { control.GUIVehicles, matchmaker.transform.Find("premiumGarageVehicles"), matchmaker.GetComponent<RandomMatchmaker>().VehicleSelectionList.transform, menu.GetComponent<MainMenuManager>().SoloVehicleCenter.transform, purchases.GetComponent<PurchaseManager>().VehicleList.transform })
+			part.SetParent(flat.transform);
+		// the results screen's vehicle tiles show only with that screen
+		roots.Find(go => go.name == "ResultsManager").GetComponent<ResultsManager>().VehicleList.transform.SetParent(Path(ngui, "ResultsNew").transform);
+	}
+
 	static void Services()
 	{
 		foreach (string texture in new[] { "GradStripe", "moreGames", "overlay", "miniLogo_Sprite", "Playstore_ico", "Winstore_ico", "Appstore_ico", "Amazon_ico", "Getit_ico" })
@@ -119,7 +134,8 @@ public static partial class Levels
 		matchmaker.premiumGarageVehicles = Path(matchmakerObject, "premiumGarageVehicles").transform;
 		for (int i = 0; i < DisplayNames.Length; i++)
 		{
-			GameObject entry = Path(matchmaker.VehicleSelectionList, VehicleKeys[i]);
+			// entries are named by display name, the RWD Car by its key
+			GameObject entry = Path(matchmaker.VehicleSelectionList, i == 0 ? VehicleKeys[i] : DisplayNames[i]);
 			Child(entry, "Title", typeof(UILabel)).GetComponent<UILabel>().text = DisplayNames[i];
 			Child(entry, "Owned");
 			Child(entry, "Selected");
@@ -152,9 +168,7 @@ public static partial class Levels
 		OnlineVehicleManager vehicles = Root("OnlineVehicleManager", typeof(OnlineVehicleManager)).GetComponent<OnlineVehicleManager>();
 		vehicles.VehicleNames = VehicleKeys;
 		vehicles.VehiclePrices = new[] { 0, 500, 750, 1000, 1000, 1500, 2000, 1250, 1500, 1750, 2000, 2500, 1750, 1500, 0, 3000 };
-		vehicles.PurchaseType = new[] { "None", "Cr", "Both", "Cr", "Cr", "Both", "IAP", "Cr", "Both", "Cr", "Both", "Mult", "Cr", "Cr", "IAP", "Both" };
-		vehicles.PremiumDecalTypes = new[] { "Flames", "Stripes" };
-		vehicles.PremiumDecalPrices = new[] { 250, 250 };
+		vehicles.PurchaseType = new[] { "None", "Cr", "Mult", "Cr", "Cr", "Mult", "IAP", "Cr", "Mult", "Cr", "Mult", "Mult", "Cr", "Cr", "IAP", "Mult" };
 		Player.Fill(vehicles.gameObject);
 		Manager<PurchaseManager>("PurchaseManager");
 		Manager<ResultsManager>("ResultsManager");

@@ -95,6 +95,7 @@ public static partial class Levels
 		OnlineScene();
 		AchievementsScene();
 		ReportingScene();
+		FlatUserInterface();
 		Wake();
 	}
 

@@ -997,7 +997,7 @@ public class ControlScript : MonoBehaviour
 
 			ColourManager.Instance.ApplyColour(newVehicle, false, "Solo");
 			vehicleIndex = SoloVehicleNum;
-			jumpScript.VehicleNum = vehicleIndex;
+			jumpScript.VehicleNum = new int[] { 0, 2, 3, 5, 6, 7, 11, 13, 14, 16, 17, 18, 19, 20, 21 }[vehicleIndex];
 			
 			//Collect coins
 			if (!challengeMode && mapSelection == MapSelection.FOGArena)

@@ -3,7 +3,7 @@
  * second. `opening` starts true, so the door opens as soon as the component runs. A car's
  * "frontcol" collider entering the trigger calls setOpen and leaving calls setClose; in
  * multiplayer only the car tagged "PlayerCar" counts. When the door finishes closing, the
- * component disables itself.
+ * component disables itself until setOpen turns it on again.
  */
 using UnityEngine;
 
@@ -46,8 +46,7 @@ public class GarageDoor : MonoBehaviour
             else
             {
                 closing = false;
-                // Disabling the component stops FixedUpdate, so the door stays shut with both
-                // flags false.
+                // Disabling the component stops FixedUpdate until setOpen enables it again.
                 enabled = false;
             }
         }
@@ -83,6 +82,7 @@ public class GarageDoor : MonoBehaviour
     {
         closing = false;
         opening = true;
+        enabled = true;
     }
 
     public void setClose()

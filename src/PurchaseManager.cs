@@ -116,7 +116,7 @@ public class PurchaseManager : MonoBehaviour {
 		} else if (purchaseType == "IAP") { // IAP available only
 			CreditButton.SetActive (false);
 			IAPButton.SetActive (true);
-		} else if (purchaseType == "Credits") { // Credits available only
+		} else if (purchaseType == "Credits" || purchaseType == "Cr") { // Credits available only
 			CreditButton.SetActive (true);
 			IAPButton.SetActive (false);
 		} else if (purchaseType == "None") { // No payment option available

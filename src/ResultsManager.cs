@@ -454,13 +454,13 @@ public class ResultsManager : MonoBehaviour {
 			if (OnlineVehicleManager.Instance.GetPurchaseType(TilesTitle[tileNum].text) == "Cr") {
 				TilesPrice[tileNum].text = OnlineVehicleManager.Instance.GetPrice(TilesTitle[tileNum].text) + " credits\n";
 			} else if (OnlineVehicleManager.Instance.GetPurchaseType(TilesTitle[tileNum].text) == "IAP") {
-				if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer) {
+				if (Application.platform == RuntimePlatform.WindowsWebPlayer || Application.platform == RuntimePlatform.OSXWebPlayer) {
 					TilesPrice[tileNum].text = "Mobile Only\n";
 				} else {
 					TilesPrice[tileNum].text = CurrencyManager.Instance.GetIAPCost("unlock" + title, false);
 				}
 			} else if (OnlineVehicleManager.Instance.GetPurchaseType(TilesTitle[tileNum].text) == "Mult") {
-				if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer) {
+				if (Application.platform == RuntimePlatform.WindowsWebPlayer || Application.platform == RuntimePlatform.OSXWebPlayer) {
 					TilesPrice[tileNum].text = OnlineVehicleManager.Instance.GetPrice(TilesTitle[tileNum].text) + " credits\n";
 				} else {
 					TilesPrice[tileNum].text = OnlineVehicleManager.Instance.GetPrice(TilesTitle[tileNum].text) + " credits\n" + CurrencyManager.Instance.GetIAPCost("unlock" + title, false);

@@ -274,7 +274,7 @@ public class MenuTests
 		Assert.False(Menu.VehicleSelectPremiumButton.activeSelf);
 		CenterVehicle(6);
 		Control.StartSoloMode();
-		Assert.Equal("SoloRWDCar(Clone)", Control.newVehicle.name);
+		Assert.Equal("RWDCarNew(Clone)", Control.newVehicle.name);
 	}
 
 	[Fact]
@@ -292,7 +292,7 @@ public class MenuTests
 		CenterVehicle(3);
 		Assert.Equal(Color.green, Menu.SoloVehicleSelectTarget.transform.Find("Renderer").GetComponent<Renderer>().material.color);
 		Control.StartSoloMode();
-		Assert.Equal("SoloLimo(Clone)", Control.newVehicle.name);
+		Assert.Equal("Limo(Clone)", Control.newVehicle.name);
 	}
 
 	[Fact]
@@ -340,7 +340,7 @@ public class MenuTests
 		Control.StartSoloMode();
 		Player.Frame();
 		car = Control.newVehicle;
-		Assert.Equal("SoloBus(Clone)", car.name);
+		Assert.Equal("Bus(Clone)", car.name);
 		Assert.Equal(Control.AirportMapSpawn, car.transform.position);
 		Assert.False(Control.ClassicMap.activeSelf);
 		Assert.True(Control.AirportMap.activeSelf);
@@ -452,7 +452,7 @@ public class MenuTests
 		Player.Frame();
 		Player.Frame();
 		Assert.True(first == null);
-		Assert.Equal("SoloMini(Clone)", Control.newVehicle.name);
+		Assert.Equal("CarSmall(Clone)", Control.newVehicle.name);
 		Assert.Equal(Control.MallMapSpawn, Control.newVehicle.transform.position);
 		Assert.False(Control.LoadingScreen.activeSelf);
 		Assert.Equal(2, PlayerPrefs.GetInt("Mini"));
@@ -511,7 +511,7 @@ public class MenuTests
 		Assert.Equal("true", PlayerPrefs.GetString("UnlockedPremiumVersion"));
 		CenterVehicle(5);
 		Control.StartSoloMode();
-		Assert.Equal("SoloMonsterTruck(Clone)", Control.newVehicle.name);
+		Assert.Equal("MonsterTruck(Clone)", Control.newVehicle.name);
 	}
 
 	[Fact]

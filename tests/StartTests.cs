@@ -12,7 +12,7 @@ public class StartTests
 		Assert.Contains("Loading complete", log);
 		Assert.DoesNotContain("Exception", log);
 		Assert.Equal("Connected", RandomMatchmaker.Instance.connectionStatusText.text);
-		Assert.True(ControlScript.Instance.LandingPanel.activeSelf);
+		Assert.True(ControlScript.Instance.FirstLoginPanel.activeSelf);
 	}
 
 	[Fact]

@@ -26,10 +26,18 @@ public class UI2DSprite : UIWidget
 	public Sprite sprite2D;
 }
 
+// Its text shows in the label on its object: the value, or the default text while the value is empty.
 public class UIInput : MonoBehaviour
 {
-	public string value = "";
-	public string defaultText = "";
+	string current = "", placeholder = "";
+	public string value { get { return current; } set { current = value ?? ""; ShowText(); } }
+	public string defaultText { get { return placeholder; } set { placeholder = value ?? ""; ShowText(); } }
+
+	void ShowText()
+	{
+		UILabel label = GetComponent<UILabel>();
+		if (label != null) label.text = current == "" ? placeholder : current;
+	}
 }
 
 public class UIButton : MonoBehaviour

@@ -405,6 +405,13 @@ namespace UnityEngine
 						}
 						v = a;
 					}
+					else if (v is System.Collections.IList && v.GetType().IsGenericType)
+					{
+						// serialized lists are copied like arrays, their references re-pointed
+						System.Collections.IList l = (System.Collections.IList)Activator.CreateInstance(v.GetType());
+						foreach (object e in (System.Collections.IList)v) l.Add(e != null && map.TryGetValue(e, out mapped) ? mapped : e);
+						v = l;
+					}
 					f.SetValue(to, v);
 				}
 		}

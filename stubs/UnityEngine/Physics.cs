@@ -49,12 +49,12 @@ namespace UnityEngine
 		public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier) { AddExplosionForce(explosionForce, explosionPosition, explosionRadius, upwardsModifier, ForceMode.Force); }
 		public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier, ForceMode mode)
 		{
-			Vector3 from = explosionPosition - Vector3.up * upwardsModifier;
-			Vector3 d = transform.position - from;
-			float distance = d.magnitude;
+			// the upwards modifier lowers the apparent centre for the direction only, not for the radius
+			float distance = (transform.position - explosionPosition).magnitude;
 			if (explosionRadius > 0 && distance > explosionRadius) return;
 			float falloff = explosionRadius > 0 ? 1f - distance / explosionRadius : 1f;
-			Vector3 dir = distance > 0 ? d / distance : Vector3.up;
+			Vector3 d = transform.position - (explosionPosition - Vector3.up * upwardsModifier);
+			Vector3 dir = d.magnitude > 0 ? d / d.magnitude : Vector3.up;
 			AddForce(dir * explosionForce * falloff, mode);
 		}
 		public Vector3 GetPointVelocity(Vector3 worldPoint)

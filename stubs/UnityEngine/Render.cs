@@ -70,12 +70,17 @@ namespace UnityEngine
 
 	public class Mesh : Object
 	{
-		public Vector3[] vertices = new Vector3[0];
-		public Vector3[] normals = new Vector3[0];
-		public int[] triangles = new int[0];
-		public Vector2[] uv = new Vector2[0];
-		public Color[] colors = new Color[0];
-		public void RecalculateNormals() { if (normals.Length != vertices.Length) normals = new Vector3[vertices.Length]; }
+		// as in Unity, the arrays go in and come out as copies
+		Vector3[] verts = new Vector3[0], norms = new Vector3[0];
+		int[] tris = new int[0];
+		Vector2[] uvs = new Vector2[0];
+		Color[] cols = new Color[0];
+		public Vector3[] vertices { get { return (Vector3[])verts.Clone(); } set { verts = (Vector3[])value.Clone(); } }
+		public Vector3[] normals { get { return (Vector3[])norms.Clone(); } set { norms = (Vector3[])value.Clone(); } }
+		public int[] triangles { get { return (int[])tris.Clone(); } set { tris = (int[])value.Clone(); } }
+		public Vector2[] uv { get { return (Vector2[])uvs.Clone(); } set { uvs = (Vector2[])value.Clone(); } }
+		public Color[] colors { get { return (Color[])cols.Clone(); } set { cols = (Color[])value.Clone(); } }
+		public void RecalculateNormals() { if (norms.Length != verts.Length) norms = new Vector3[verts.Length]; }
 		public void RecalculateBounds() { }
 		public void Clear() { vertices = new Vector3[0]; normals = new Vector3[0]; triangles = new int[0]; uv = new Vector2[0]; }
 		public void CombineMeshes(CombineInstance[] combine)
@@ -116,6 +121,8 @@ namespace UnityEngine
 						own.vertices = (Vector3[])sharedMesh.vertices.Clone();
 						own.normals = (Vector3[])sharedMesh.normals.Clone();
 						own.triangles = (int[])sharedMesh.triangles.Clone();
+						own.uv = (Vector2[])sharedMesh.uv.Clone();
+						own.colors = (Color[])sharedMesh.colors.Clone();
 					}
 					sharedMesh = own;
 				}
