@@ -542,6 +542,35 @@ public class OnlineTests
 	}
 
 	[Fact]
+	public void J97_Results_tiles_offer_the_car_two_unowned_and_a_decal()
+	{
+		Scheduled("Coins");
+		Go();
+		TimeLeft(0.5f);
+		Player.Run(2.7f);
+		Assert.True(On("ResultsNew"));
+		Assert.Equal("RWD Car", RM.TilesTitle[0].text);
+		Assert.True(RM.TileSelected[0].activeSelf);
+		for (int tile = 2; tile <= 3; tile++)
+		{
+			Assert.True(RM.TilesNotOwned[tile].activeSelf);
+			Assert.False(OnlineVehicleManager.Instance.isUnlocked(RM.TilesTitle[tile].text));
+			Assert.NotEqual("", RM.TilesPrice[tile].text);
+		}
+		string decal = RM.TilesTitle[1].text;
+		Assert.True(RM.TilesNotOwned[1].activeSelf);
+		Assert.Equal(OnlineVehicleManager.Instance.GetUpgradeCost("RWD Car", decal) + " credits", RM.TilesPrice[1].text);
+
+		RM.BuyingTile = 0;
+		PlayerPrefs.SetString("rwdcar_" + decal, "True");
+		RM.RefreshDecal(false);
+		Assert.True(RM.TilesOwned[1].activeSelf);
+		Assert.Equal("", RM.TilesPrice[1].text);
+		OnlineVehicleManager.Instance.SetColour("RWD Car", decal);
+		Assert.True(RM.TileSelected[1].activeSelf);
+	}
+
+	[Fact]
 	public void J90_J91_Flag_spawns_is_captured_and_respawns()
 	{
 		List<PhotonPlayer> others = Scheduled("Flag");
