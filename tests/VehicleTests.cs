@@ -663,6 +663,10 @@ public class VehicleTests
 	[Fact]
 	public void J42_Fire_button_fires_the_tanks_turret_only()
 	{
+		Solo(6, () => PlayerPrefs.SetInt("MultiPlayerVehicle", 11));
+		Cs.SendMessage("Fire");
+		Assert.NotNull(GameObject.Find("Shell(Clone)"));
+
 		Online(11);
 		Cs.SendMessage("Fire");
 		Assert.NotNull(GameObject.Find("Shell(Clone)"));

@@ -54,6 +54,12 @@ namespace UnityEngine
 			levels.Clear();
 			asyncLoadSeconds = 5.5f;
 			Camera.main = null;
+			AudioListener.volume = 1f;
+			RenderSettings.skybox = new Material();
+			Physics.Reset();
+			GUI.skin = null;
+			GUI.depth = 0;
+			Event.current = new Event();
 		}
 
 		internal static void OnReset(Action hook) { Engine.resetHooks.Add(hook); }
