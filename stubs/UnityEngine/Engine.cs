@@ -69,19 +69,18 @@ namespace UnityEngine
 			foreach (Component c in go.components.ToArray())
 			{
 				MonoBehaviour mb = c as MonoBehaviour;
-				if (mb == null || mb.destroyed || Find(mb.GetType(), name) == null) continue;
-				any = true;
-				object r = Call(mb, name, value);
-				if (r is IEnumerator) StartRoutine(mb, (IEnumerator)r, name);
+				if (mb != null && !mb.destroyed) any |= Message(mb, name, value);
 			}
 			return any;
 		}
 
-		static void Message(MonoBehaviour mb, string name)
+		// calls the method if the behaviour has it (a coroutine is started); false when it hasn't
+		static bool Message(MonoBehaviour mb, string name, object value = null)
 		{
-			if (Find(mb.GetType(), name) == null) return;
-			object r = Call(mb, name, null);
+			if (Find(mb.GetType(), name) == null) return false;
+			object r = Call(mb, name, value);
 			if (r is IEnumerator) StartRoutine(mb, (IEnumerator)r, name);
+			return true;
 		}
 
 		// ---- lifecycle ----
@@ -149,13 +148,22 @@ namespace UnityEngine
 			{
 				again = false;
 				foreach (MonoBehaviour mb in Behaviours())
-					if (!mb.started && Runs(mb) && !mb.dying && !mb.gameObject.transform.root.gameObject.dying && !mb.gameObject.dying)
+					if (!mb.started && Runs(mb) && !Dying(mb))
 					{
 						mb.started = true;
 						again = true;
 						Message(mb, "Start");
 					}
 			}
+		}
+
+		// destroyed this frame, itself or with an object above it
+		static bool Dying(MonoBehaviour mb)
+		{
+			if (mb.dying) return true;
+			for (Transform t = mb.transform; t != null; t = t.parent)
+				if (t.gameObject.dying) return true;
+			return false;
 		}
 
 		internal static void Broadcast(string name)
@@ -247,10 +255,7 @@ namespace UnityEngine
 				bool active = go.activeInHierarchy;
 				foreach (Component c in go.components.ToArray())
 				{
-					MonoBehaviour mb = c as MonoBehaviour;
-					if (mb != null && active && mb.behaviourEnabled && mb.awoken) Message(mb, "OnDisable");
-					if (mb != null && mb.awoken) Message(mb, "OnDestroy");
-					if (mb != null) behaviours.Remove(mb);
+					if (c is MonoBehaviour) Retire((MonoBehaviour)c, active);
 					c.destroyed = true;
 				}
 				go.destroyed = true;
@@ -261,13 +266,18 @@ namespace UnityEngine
 			Component comp = obj as Component;
 			if (comp != null)
 			{
-				MonoBehaviour mb = comp as MonoBehaviour;
-				if (mb != null && mb.gameObject.activeInHierarchy && mb.behaviourEnabled && mb.awoken) Message(mb, "OnDisable");
-				if (mb != null && mb.awoken) Message(mb, "OnDestroy");
-				if (mb != null) behaviours.Remove(mb);
+				if (comp is MonoBehaviour) Retire((MonoBehaviour)comp, comp.gameObject.activeInHierarchy);
 				comp.gameObject.components.Remove(comp);
 			}
 			obj.destroyed = true;
+		}
+
+		// a destroyed behaviour's last messages; it leaves the player loop
+		static void Retire(MonoBehaviour mb, bool active)
+		{
+			if (active && mb.behaviourEnabled && mb.awoken) Message(mb, "OnDisable");
+			if (mb.awoken) Message(mb, "OnDestroy");
+			behaviours.Remove(mb);
 		}
 
 		// ---- coroutines ----
@@ -360,16 +370,14 @@ namespace UnityEngine
 			copy.layer = source.layer;
 			map[source] = copy;
 			map[source.transform] = copy.transform;
-			copy.transform.localPosition = source.transform.localPosition;
-			copy.transform.localRotation = source.transform.localRotation;
-			copy.transform.localScale = source.transform.localScale;
 			if (parent != null)
 			{
 				copy.transform.SetParent(parent);
-				copy.transform.localPosition = source.transform.localPosition;
-				copy.transform.localRotation = source.transform.localRotation;
 				copy.active = source.active;
 			}
+			copy.transform.localPosition = source.transform.localPosition;
+			copy.transform.localRotation = source.transform.localRotation;
+			copy.transform.localScale = source.transform.localScale;
 			foreach (Component c in source.components)
 			{
 				if (c is Transform || c.destroyed) continue;
@@ -393,27 +401,29 @@ namespace UnityEngine
 					if (f.IsInitOnly || f.Name == "routines") continue;
 					if (t == typeof(MonoBehaviour) && f.Name != "useGUILayout") continue;
 					object v = f.GetValue(from);
-					object mapped;
-					if (v != null && map.TryGetValue(v, out mapped)) v = mapped;
-					else if (v is Array && !(v is string))
+					if (v is Array)
 					{
 						Array a = (Array)((Array)v).Clone();
-						for (int i = 0; i < a.Length; i++)
-						{
-							object e = a.GetValue(i);
-							if (e != null && map.TryGetValue(e, out mapped)) a.SetValue(mapped, i);
-						}
+						for (int i = 0; i < a.Length; i++) a.SetValue(Repoint(a.GetValue(i), map), i);
 						v = a;
 					}
-					else if (v is System.Collections.IList && v.GetType().IsGenericType)
+					else if (v is IList && v.GetType().IsGenericType)
 					{
 						// serialized lists are copied like arrays, their references re-pointed
-						System.Collections.IList l = (System.Collections.IList)Activator.CreateInstance(v.GetType());
-						foreach (object e in (System.Collections.IList)v) l.Add(e != null && map.TryGetValue(e, out mapped) ? mapped : e);
+						IList l = (IList)Activator.CreateInstance(v.GetType());
+						foreach (object e in (IList)v) l.Add(Repoint(e, map));
 						v = l;
 					}
+					else v = Repoint(v, map);
 					f.SetValue(to, v);
 				}
+		}
+
+		// a reference into the original points at its copy
+		static object Repoint(object v, Dictionary<object, object> map)
+		{
+			object mapped;
+			return v != null && map.TryGetValue(v, out mapped) ? mapped : v;
 		}
 
 		internal static void Reset()

@@ -45,19 +45,16 @@ namespace UnityEngine
 			if (go != null) go.transform.root.gameObject.keepOnLoad = true;
 		}
 
-		public static Object Instantiate(Object original)
-		{
-			if (original is GameObject) return Engine.Clone((GameObject)original, null, null);
-			if (original is Component) return Engine.Clone(((Component)original).gameObject, null, null).GetComponent(original.GetType());
-			Object copy = (Object)original.MemberwiseClone();
-			copy.name = original.name + "(Clone)";
-			return copy;
-		}
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
+		public static Object Instantiate(Object original) { return Copy(original, null, null); }
+		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Copy(original, position, rotation); }
+
+		static Object Copy(Object original, Vector3? position, Quaternion? rotation)
 		{
 			if (original is GameObject) return Engine.Clone((GameObject)original, position, rotation);
 			if (original is Component) return Engine.Clone(((Component)original).gameObject, position, rotation).GetComponent(original.GetType());
-			return Instantiate(original);
+			Object copy = (Object)original.MemberwiseClone();
+			copy.name = original.name + "(Clone)";
+			return copy;
 		}
 
 		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
