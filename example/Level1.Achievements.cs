@@ -16,7 +16,7 @@ public static partial class Levels
 	static partial void AchievementsScene()
 	{
 		// The achievements page lists its rows under the object tagged AchievementList, in the panel.
-		AchievementManager achievements = roots.Find(r => r.name == "AchievementManager").GetComponent<AchievementManager>();
+		AchievementManager achievements = SceneRoot("AchievementManager").GetComponent<AchievementManager>();
 		GameObject list = achievements.ListObject;
 		list.name = "AchievementList";
 		list.tag = "AchievementList";
@@ -24,7 +24,7 @@ public static partial class Levels
 		achievements.GoldTrophy.name = "GoldTrophy";
 
 		// Popups play under the object tagged AchievementUI in the NGUI root.
-		AchievementPopupManager popups = roots.Find(r => r.name == "AchievementPopupManager").GetComponent<AchievementPopupManager>();
+		AchievementPopupManager popups = SceneRoot("AchievementPopupManager").GetComponent<AchievementPopupManager>();
 		GameObject ui = popups.UIParent;
 		ui.name = "AchievementUI";
 		ui.tag = "AchievementUI";

@@ -9,10 +9,8 @@ public static partial class Levels
 
 	static partial void MenusScene()
 	{
-		GameObject Find(string name) { return roots.Find(go => go.name == name); }
-
 		// One tab button per menu state, each wired to the flat interface, with its two sprites.
-		FlatInterfaceMain flat = Find("FlatInterfaceMain").GetComponent<FlatInterfaceMain>();
+		FlatInterfaceMain flat = SceneRoot("FlatInterfaceMain").GetComponent<FlatInterfaceMain>();
 		Sprite selected = new Sprite { name = "TabSelected" }, unselected = new Sprite { name = "TabBase" };
 		foreach (FlatInterfaceMain.MenuStates state in Enum.GetValues(typeof(FlatInterfaceMain.MenuStates)))
 		{
@@ -25,7 +23,7 @@ public static partial class Levels
 
 		// The solo carousels: each item shows its name on "Label"; a vehicle item holds its preview model
 		// (the Pumpkin Kart item's model is named "Bus").
-		MainMenuManager menu = Find("MainMenuManager").GetComponent<MainMenuManager>();
+		MainMenuManager menu = SceneRoot("MainMenuManager").GetComponent<MainMenuManager>();
 		for (int i = 0; i < control.SoloVehicles.Length; i++)
 		{
 			GameObject item = Child(menu.SoloVehicleCenter.gameObject, "Vehicle" + i);
@@ -42,17 +40,17 @@ public static partial class Levels
 			Child(control.ModeStats.gameObject, stat, typeof(UILabel));
 
 		// The updates panel is the popup that pages through the updates; pages after the first wait hidden.
-		UpdatesPopup updates = Find("UpdatesPopup").GetComponent<UpdatesPopup>();
+		UpdatesPopup updates = SceneRoot("UpdatesPopup").GetComponent<UpdatesPopup>();
 		control.UpdatesPanel = updates.gameObject;
 		for (int i = 1; i < updates.UpdatePage.Length; i++) updates.UpdatePage[i].SetActive(false);
 		updates.PumpkinWeb.SetActive(false);
 
 		// The loading panels show their text on "Label" and "LoadingText".
 		Path(control.LoadingScreen, "Label", typeof(UILabel));
-		Path(Find("RandomMatchmaker").GetComponent<RandomMatchmaker>().panelLoading, "LoadingText", typeof(UILabel));
+		Path(SceneRoot("RandomMatchmaker").GetComponent<RandomMatchmaker>().panelLoading, "LoadingText", typeof(UILabel));
 
 		// Closed when the scene loads: popups, the loading screen, the in-game buttons, game over.
-		PurchaseManager purchases = Find("PurchaseManager").GetComponent<PurchaseManager>();
+		PurchaseManager purchases = SceneRoot("PurchaseManager").GetComponent<PurchaseManager>();
 		foreach (GameObject closed in new[] { control.QuitPopup, control.PremiumPopup, control.LoadingScreen, control.InGamePanel, control.FirstLoginPanel, menu.GameOverScreen, menu.VehicleSelectPremiumButton, purchases.PurchasePanel, purchases.PurchaseCompletePanel })
 			closed.SetActive(false);
 	}

@@ -7,7 +7,7 @@ public static partial class Levels
 	static partial void OnlineScene()
 	{
 		RandomMatchmaker matchmaker = control.PhotonObject.GetComponent<RandomMatchmaker>();
-		ResultsManager results = roots.Find(r => r.name == "ResultsManager").GetComponent<ResultsManager>();
+		ResultsManager results = SceneRoot("ResultsManager").GetComponent<ResultsManager>();
 
 		// The lobby's room list: a grid in the online panel and the button each listed room gets.
 		Path(control.OnlineMainPanel, "GameList/Grid", typeof(UIGrid)).tag = "UIGrid";
@@ -46,7 +46,7 @@ public static partial class Levels
 		// The matchmaker's slots: the round's objects start empty; the arrow, tag label and results screen are the scene's.
 		foreach (GameObject blank in new[] { matchmaker.flagObject, matchmaker.BonusPlane, matchmaker.BonusDropCrate }) UnityEngine.Object.DestroyImmediate(blank);
 		matchmaker.flagObject = matchmaker.BonusPlane = matchmaker.BonusDropCrate = null;
-		matchmaker.targetArrowObject = roots.Find(r => r.name == "LevelObjects").transform.Find("TargetArrow").gameObject;
+		matchmaker.targetArrowObject = SceneRoot("LevelObjects").transform.Find("TargetArrow").gameObject;
 		GameObject tagLabel = Path(ngui, "TagLabel");
 		matchmaker.tagLabelObject = tagLabel;
 		matchmaker.tagLabel = tagLabel.GetComponent<UILabel>();

@@ -10,7 +10,7 @@ public static partial class Levels
 		if (control.videoError.GetComponent<UILabel>() == null) control.videoError.AddComponent<UILabel>();
 
 		// The branding bar's store icons: Google Play and Amazon shown, each with its store page.
-		BrandingBar bar = roots.Find(go => go.name == "BrandingBar").GetComponent<BrandingBar>();
+		BrandingBar bar = SceneRoot("BrandingBar").GetComponent<BrandingBar>();
 		// an Inspector value of one of its private serialized fields
 		void Set(string field, object value) { typeof(BrandingBar).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(bar, value); }
 		Set("showAndroid", true);

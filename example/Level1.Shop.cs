@@ -14,15 +14,13 @@ public static partial class Levels
 
 	static partial void ShopScene()
 	{
-		GameObject Find(string name) { return roots.Find(go => go.name == name); }
-
 		// The premium decals (lower case, as they are matched) and their credit prices.
-		OnlineVehicleManager vehicles = Find("OnlineVehicleManager").GetComponent<OnlineVehicleManager>();
+		OnlineVehicleManager vehicles = SceneRoot("OnlineVehicleManager").GetComponent<OnlineVehicleManager>();
 		vehicles.PremiumDecalTypes = System.Array.ConvertAll(Decals, d => d.ToLower());
 		vehicles.PremiumDecalPrices = System.Array.ConvertAll(Decals, d => 300);
 
 		// Each garage list entry has a buy and a select button.
-		RandomMatchmaker matchmaker = Find("RandomMatchmaker").GetComponent<RandomMatchmaker>();
+		RandomMatchmaker matchmaker = SceneRoot("RandomMatchmaker").GetComponent<RandomMatchmaker>();
 		for (int i = 0; i < VehicleKeys.Length; i++)
 		{
 			GameObject entry = matchmaker.VehicleSelectionList.transform.GetChild(i).gameObject;
@@ -32,7 +30,7 @@ public static partial class Levels
 		Button(ngui, "HalloweenOffer/BuyButton", typeof(VehicleSelectButton));
 
 		// The purchase panel shows the vehicle being bought.
-		PurchaseManager purchases = Find("PurchaseManager").GetComponent<PurchaseManager>();
+		PurchaseManager purchases = SceneRoot("PurchaseManager").GetComponent<PurchaseManager>();
 		foreach (string name in DisplayNames) Model(Child(purchases.VehicleList, name)).SetActive(false);
 		// its panels and error notes wait closed until a purchase opens them
 		foreach (GameObject closed in new[] { purchases.PurchasePanel, purchases.PurchaseCompletePanel, purchases.PurchaseFailedPanel, purchases.PurchaseCreditsPanel, purchases.NotAvailableLabel, purchases.OnlineCashMessage, control.shopPurchaseError, control.premiumGaragePurchaseError, control.GaragePurchasePopup })
@@ -67,7 +65,7 @@ public static partial class Levels
 			if (item.Find("BuyButton") != null) item.Find("BuyButton").gameObject.AddComponent<UpgradeButton>();
 
 		// The results screen's four tiles: current vehicle, decal offer, two vehicle offers.
-		ResultsManager results = Find("ResultsManager").GetComponent<ResultsManager>();
+		ResultsManager results = SceneRoot("ResultsManager").GetComponent<ResultsManager>();
 		GameObject rm = results.gameObject;
 		results.Tiles = new GameObject[4];
 		results.TileSelected = new GameObject[4];

@@ -84,15 +84,15 @@ public static partial class Levels
 	static void FlatUserInterface()
 	{
 		GameObject flat = Path(ngui, "FlatUI");
-		GameObject menu = roots.Find(go => go.name == "MainMenuManager");
-		GameObject matchmaker = roots.Find(go => go.name == "RandomMatchmaker");
-		GameObject purchases = roots.Find(go => go.name == "PurchaseManager");
+		GameObject menu = SceneRoot("MainMenuManager");
+		GameObject matchmaker = SceneRoot("RandomMatchmaker");
+		GameObject purchases = SceneRoot("PurchaseManager");
 		menu.GetComponent<MainMenuManager>().FlatUI = flat;
 		matchmaker.GetComponent<RandomMatchmaker>().FlatUI = flat;
 		foreach (Transform part in new[] { control.GUIVehicles, matchmaker.transform.Find("premiumGarageVehicles"), matchmaker.GetComponent<RandomMatchmaker>().VehicleSelectionList.transform, menu.GetComponent<MainMenuManager>().SoloVehicleCenter.transform, purchases.GetComponent<PurchaseManager>().VehicleList.transform })
 			part.SetParent(flat.transform);
 		// the results screen's vehicle tiles show only with that screen
-		roots.Find(go => go.name == "ResultsManager").GetComponent<ResultsManager>().VehicleList.transform.SetParent(Path(ngui, "ResultsNew").transform);
+		SceneRoot("ResultsManager").GetComponent<ResultsManager>().VehicleList.transform.SetParent(Path(ngui, "ResultsNew").transform);
 	}
 
 	static void Services()

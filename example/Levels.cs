@@ -28,6 +28,9 @@ public static partial class Levels
 		return go;
 	}
 
+	// a root of the scene being built, by name
+	static GameObject SceneRoot(string name) { return roots.Find(go => go.name == name); }
+
 	public static GameObject Child(GameObject parent, string name, params Type[] components)
 	{
 		GameObject go = new GameObject(name);
