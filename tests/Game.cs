@@ -22,6 +22,8 @@ public static class Game
 		}
 		foreach (KeyValuePair<FieldInfo, object> first in firstValues) first.Key.SetValue(null, first.Value);
 		Player.Reset();
+		// the same draws every run: the round's mode, map and host zombie don't change between runs
+		UnityEngine.Random.seed = 1;
 		PlayerPrefs.DeleteAll();
 		Levels.Register();
 	}
