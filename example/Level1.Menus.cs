@@ -49,9 +49,9 @@ public static partial class Levels
 		Path(control.LoadingScreen, "Label", typeof(UILabel));
 		Path(SceneRoot("RandomMatchmaker").GetComponent<RandomMatchmaker>().panelLoading, "LoadingText", typeof(UILabel));
 
-		// Closed when the scene loads: popups, the loading screen, the in-game buttons, game over.
+		// Closed when the scene loads: popups, the loading screen, the in-game and tank fire buttons, the tank tutorial, game over.
 		PurchaseManager purchases = SceneRoot("PurchaseManager").GetComponent<PurchaseManager>();
-		foreach (GameObject closed in new[] { control.QuitPopup, control.PremiumPopup, control.LoadingScreen, control.InGamePanel, control.FirstLoginPanel, menu.GameOverScreen, menu.VehicleSelectPremiumButton, purchases.PurchasePanel, purchases.PurchaseCompletePanel })
+		foreach (GameObject closed in new[] { control.QuitPopup, control.PremiumPopup, control.LoadingScreen, control.InGamePanel, control.tankFireButton, control.tankTutorial, control.FirstLoginPanel, menu.GameOverScreen, menu.VehicleSelectPremiumButton, purchases.PurchasePanel, purchases.PurchaseCompletePanel })
 			closed.SetActive(false);
 	}
 }

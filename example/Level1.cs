@@ -101,10 +101,6 @@ public static partial class Levels
 			Player.AddResource(texture, new Texture2D { name = texture });
 		Player.AddResource("GradientStyle", new GUISkin { name = "GradientStyle" });
 		Root("BrandingBar", typeof(BrandingBar));
-
-		Root("DemoBoxes", typeof(DemoBoxesGui), typeof(Demo2DJumpAndRun));
-		GameObject box = Prefab("Physics Box", typeof(PhotonView), typeof(BoxCollider), typeof(Rigidbody), typeof(OnAwakePhysicsSettings));
-		Player.AddResource("Physics Box", box);
 	}
 
 	static void Managers()
@@ -148,6 +144,7 @@ public static partial class Levels
 		control.hud = hud.transform;
 		control.PhotonObject = matchmakerObject;
 		Player.Fill(control.gameObject);
+		RenderSettings.skybox = control.skyboxMaterial; // the scene's own skybox
 		control.newVehicle = null;
 		control.DebugVehicle = null;
 		GameObject cs = control.gameObject;

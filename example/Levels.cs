@@ -16,6 +16,7 @@ public static partial class Levels
 	{
 		Player.AddLevel(0, Level0);
 		Player.AddLevel(1, Level1);
+		Player.AddLevel(2, Level2);
 	}
 
 	// Scene objects are built inactive and woken together, as a loaded scene is.
@@ -77,6 +78,14 @@ public static partial class Levels
 		Wake();
 	}
 
+	// The PUN demo's scene: its connection GUI, the box spawner and the box prefab.
+	static void Level2()
+	{
+		Root("DemoBoxes", typeof(DemoBoxesGui), typeof(Demo2DJumpAndRun));
+		Player.AddResource("Physics Box", Prefab("Physics Box", typeof(PhotonView), typeof(BoxCollider), typeof(Rigidbody), typeof(OnAwakePhysicsSettings)));
+		Wake();
+	}
+
 	static void Level1()
 	{
 		Root("BannedWords", typeof(BannedWords));
@@ -124,6 +133,7 @@ public static partial class Levels
 		Child(level, "GarageVehicle", typeof(GUIVehicleSpin));
 		GameObject arrow = Child(level, "TargetArrow", typeof(TargetArrow));
 		arrow.GetComponent<TargetArrow>().cameraObject = Child(level, "ArrowCamera");
+		arrow.SetActive(false); // the rounds show it
 		foreach (Transform t in level.transform) Player.Fill(t.gameObject);
 
 		GameObject explosion = Prefab("Explosion", typeof(ParticleSystem), typeof(EvtenoExplosion));

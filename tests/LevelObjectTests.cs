@@ -141,6 +141,8 @@ public class LevelObjectTests
 	public void J92_Arrow_points_at_its_target()
 	{
 		Game.Level1();
+		RandomMatchmaker.Instance.targetArrowObject.SetActive(true);
+		Player.Frame();
 		TargetArrow arrow = TargetArrow.Instance;
 		arrow.targetObject = new GameObject("Target");
 		arrow.targetObject.transform.position = arrow.transform.position + new Vector3(10, 0, 0);

@@ -135,6 +135,8 @@ public class MenuTests
 		Control.GraphicsToggle();
 		Assert.Equal("Graphics Quality: High", Control.GraphicsLabel.text);
 		Assert.Equal(2, PlayerPrefs.GetInt("GraphicsLevel"));
+		Player.Frame();
+		Assert.NotNull(RenderSettings.skybox);
 	}
 
 	[Fact]

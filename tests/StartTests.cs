@@ -13,6 +13,7 @@ public class StartTests
 		Assert.DoesNotContain("Exception", log);
 		Assert.Equal("Connected", RandomMatchmaker.Instance.connectionStatusText.text);
 		Assert.True(ControlScript.Instance.FirstLoginPanel.activeSelf);
+		Assert.False(RandomMatchmaker.Instance.targetArrowObject.activeSelf);
 	}
 
 	[Fact]
@@ -135,27 +136,34 @@ public class StartTests
 	[Fact]
 	public void J159_Demo_gui_shows_the_state_and_connects_or_disconnects()
 	{
-		Game.Level1();
-		Player.Frame();
+		Demo();
+		Assert.Contains("Connect", Player.Drawn);
+		Assert.Contains("PeerCreated", Player.Drawn);
+		Player.Click(new Vector2(10, Screen.height - 30));
+		Player.Run(0.1f);
+		Assert.Equal(PeerState.JoinedLobby, PhotonNetwork.connectionStateDetailed);
 		Assert.Contains("Disconnect", Player.Drawn);
-		Assert.Contains(PhotonNetwork.connectionStateDetailed.ToString(), Player.Drawn);
 		Player.Click(new Vector2(10, Screen.height - 30));
 		Player.Frame();
 		Assert.Equal(PeerState.PeerCreated, PhotonNetwork.connectionStateDetailed);
+	}
+
+	static void Demo()
+	{
+		Game.Fresh();
+		Player.LoadLevel(2);
 		Player.Frame();
-		Assert.Contains("Connect", Player.Drawn);
-		Player.Click(new Vector2(10, Screen.height - 30));
 		Player.Frame();
-		Assert.NotEqual(PeerState.PeerCreated, PhotonNetwork.connectionStateDetailed);
 	}
 
 	[Fact]
 	public void J160_J161_Master_spawns_six_boxes_and_other_clients_boxes_are_kinematic()
 	{
-		Game.Level1();
-		Player.Run(0.2f);
-		RandomMatchmaker.Instance.SendMessage("NewGame");
-		Player.Run(0.2f);
+		Demo();
+		PhotonNetwork.ConnectUsingSettings("1.0");
+		Player.Run(0.1f);
+		PhotonNetwork.CreateRoom(null, null, null);
+		Player.Frame();
 		GameObject[] boxes = System.Array.FindAll(GameObject.FindGameObjectsWithTag("Untagged"), o => o.name == "Physics Box(Clone)");
 		Assert.Equal(6, boxes.Length);
 		Assert.False(boxes[0].GetComponent<Rigidbody>().isKinematic);

@@ -664,8 +664,8 @@ public class VehicleTests
 	public void J42_Fire_button_fires_the_tanks_turret_only()
 	{
 		Solo(6, () => PlayerPrefs.SetInt("MultiPlayerVehicle", 11));
-		Cs.SendMessage("Fire");
-		Assert.NotNull(GameObject.Find("Shell(Clone)"));
+		Assert.False(Cs.tankFireButton.activeSelf);
+		Assert.False(Cs.tankTutorial.activeSelf);
 
 		Online(11);
 		Cs.SendMessage("Fire");
