@@ -89,8 +89,12 @@ public static partial class Levels
 		GameObject purchases = SceneRoot("PurchaseManager");
 		menu.GetComponent<MainMenuManager>().FlatUI = flat;
 		matchmaker.GetComponent<RandomMatchmaker>().FlatUI = flat;
-		foreach (Transform part in new[] { control.GUIVehicles, matchmaker.transform.Find("premiumGarageVehicles"), matchmaker.GetComponent<RandomMatchmaker>().VehicleSelectionList.transform, menu.GetComponent<MainMenuManager>().SoloVehicleCenter.transform, purchases.GetComponent<PurchaseManager>().VehicleList.transform })
+		GameObject solo = SceneRoot("FlatInterfaceMain").GetComponent<FlatInterfaceMain>().PanelSinglePlayer;
+		foreach (Transform part in new[] { control.GUIVehicles, matchmaker.transform.Find("premiumGarageVehicles"), matchmaker.GetComponent<RandomMatchmaker>().VehicleSelectionList.transform, solo.transform, purchases.GetComponent<PurchaseManager>().VehicleList.transform })
 			part.SetParent(flat.transform);
+		// the solo carousels live on the solo menu's panel, so opening it centres them
+		menu.GetComponent<MainMenuManager>().SoloVehicleCenter.transform.SetParent(solo.transform);
+		menu.GetComponent<MainMenuManager>().SoloMapCenter.transform.SetParent(solo.transform);
 		// the results screen's vehicle tiles show only with that screen
 		SceneRoot("ResultsManager").GetComponent<ResultsManager>().VehicleList.transform.SetParent(Path(ngui, "ResultsNew").transform);
 	}

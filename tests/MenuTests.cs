@@ -266,6 +266,8 @@ public class MenuTests
 	public void J20_Vehicle_carousel_free_build_keeps_the_RWD_car()
 	{
 		Game.Level1();
+		Game.Get<FlatInterfaceButtonBehaviour>("UI Root/Tabs/SingleplayerMenu").SetMenuState();
+		Assert.Equal("RWD Car", Menu.SoloVehicleName.text);
 		CenterVehicle(10);
 		Assert.Equal("Sports Car", Menu.SoloVehicleName.text);
 		Assert.Equal("Lotus", Menu.SoloVehicleSelectTarget.name);
@@ -299,6 +301,10 @@ public class MenuTests
 	public void J21_Map_carousel_sets_the_map_and_free_roam_off_Classic()
 	{
 		Game.Level1();
+		Game.Get<FlatInterfaceButtonBehaviour>("UI Root/Tabs/SingleplayerMenu").SetMenuState();
+		Assert.Equal("Classic Map", Menu.SoloMapName.text);
+		Assert.True(Menu.SoloModePremiumButton.activeSelf);
+		Assert.False(Menu.SoloModeSelectButton.activeSelf);
 		CenterMap(3);
 		Assert.Equal("Coliseum Map", Menu.SoloMapName.text);
 		Assert.Equal(ControlScript.MapSelection.Coliseum, ControlScript.mapSelection);

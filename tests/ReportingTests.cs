@@ -151,6 +151,11 @@ public class ReportingTests
 		control.premiumVersion = true;
 		Player.Frame();
 		Assert.Equal("paid", control.IAPVersion);
+
+		control = Build();
+		Advertisement.isSupported = false;
+		Player.Frame();
+		Assert.False(control.VideoAdsButton.activeSelf);
 	}
 
 	[Fact]
@@ -174,6 +179,10 @@ public class ReportingTests
 		control.ShowVideoAd();
 		Assert.Equal("Video skipped!", control.videoError.GetComponent<UILabel>().text);
 		Assert.Equal(credits + 15, CurrencyManager.Instance.CheckBalance());
+
+		Advertisement.ready = false;
+		control.ShowVideoAd();
+		Assert.Equal("Video Error", control.videoError.GetComponent<UILabel>().text);
 	}
 
 	[Fact]

@@ -113,7 +113,8 @@ public class StartTests
 		Assert.True(matchmaker.garageAvailable.activeSelf);
 		Assert.Equal("Guest", PhotonNetwork.playerName);
 		Assert.Equal("Version " + matchmaker.versionNumber, matchmaker.versionNumberLabel.text);
-		Assert.Equal("Connected: " + PhotonHandler.BestRegionCodeInPreferences, matchmaker.regionLabel.text);
+		Assert.Equal("Connected: eu", matchmaker.regionLabel.text);
+		Assert.Equal("v" + matchmaker.versionNumber + " (eu)", matchmaker.regionLandingLabel.text);
 		Assert.Equal("Level: 1", PlayerLevel.Instance.playerLevelLabel.text);
 		Assert.Equal(CurrencyManager.Instance.CheckBalance().ToString(), Game.Label("UI Root/CreditsLabel").text);
 		Assert.True(CurrencyManager.Instance.CheckBalance() >= 120);

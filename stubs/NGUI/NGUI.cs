@@ -77,6 +77,15 @@ public class UICenterOnChild : MonoBehaviour
 	public OnCenterCallback onCenter;
 	public GameObject centeredObject { get; private set; }
 
+	// Enabled, it centres again: on the child it last centred, or else the first active child.
+	void OnEnable()
+	{
+		Transform target = centeredObject != null ? centeredObject.transform : null;
+		foreach (Transform child in transform)
+			if (target == null && child.gameObject.activeSelf) target = child;
+		if (target != null) CenterOn(target);
+	}
+
 	public void CenterOn(Transform target)
 	{
 		centeredObject = target.gameObject;

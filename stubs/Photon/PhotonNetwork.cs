@@ -84,6 +84,7 @@ public static class PhotonNetwork
 			Debug.LogWarning("ConnectUsingSettings() failed: can only connect in state PeerCreated. Now: " + state);
 			return false;
 		}
+		if (PhotonHandler.bestRegion == CloudRegionCode.none) PhotonHandler.bestRegion = CloudRegionCode.eu;
 		version = gameVersion;
 		state = PeerState.ConnectingToMasterserver;
 		if (handler == null)
@@ -97,7 +98,6 @@ public static class PhotonNetwork
 
 	public static bool ConnectToBestCloudServer(string gameVersion)
 	{
-		if (PhotonHandler.bestRegion == CloudRegionCode.none) PhotonHandler.bestRegion = CloudRegionCode.eu;
 		return ConnectUsingSettings(gameVersion);
 	}
 
