@@ -86,7 +86,7 @@ public static partial class Levels
 	static void Effects()
 	{
 		GameObject mark = Prefab("TireMark", typeof(MeshFilter), typeof(MeshRenderer), typeof(TireMarkScript));
-		mark.GetComponent<MeshFilter>().sharedMesh = new Mesh { vertices = new[] { new Vector3(-0.1f, 0, 0), new Vector3(0.1f, 0, 0), new Vector3(-0.1f, 0, 1), new Vector3(0.1f, 0, 1) }, triangles = new[] { 0, 2, 1, 1, 2, 3 }, colors = new[] { Color.black, Color.black, Color.black, Color.black } };
+		mark.GetComponent<MeshFilter>().sharedMesh = new Mesh();
 		Player.Fill(mark);
 		control.tireMarkObject = mark.transform;
 		Prefab("WheelSparks", typeof(ParticleSystem), typeof(SparkScript));

@@ -1,9 +1,12 @@
 /*
  * Sits on each visual wheel. It finds its VehicleParent on Awake (CarWheelColScript.Start reads
- * it), spins the wheel by the collider's rpm, pops the tyre on ground tagged "Spikes" and mends it
- * while RandomMatchmaker.repairTires is on. While the wheel skids it screeches and lays a tire mark
- * (ControlScript.tireMark), marked done when the skid ends; a popped rim on the ground places the
- * sparks (sparkPos, sparkRot) that a SparkScript follows.
+ * it), spins the wheel by the collider's rpm, turns it by the steer angle and tilts it by the camber,
+ * pops the tyre on ground tagged "Spikes" and mends it while RandomMatchmaker.repairTires is on.
+ * While the wheel skids it screeches and lays a tire mark (ControlScript.tireMark): a strip whose
+ * mesh gains a segment across the contact point each 1/tireMarkQuality of travel, up to
+ * tireMarkLength segments, marked done when the skid ends or the strip is full; a popped wheel's
+ * strip takes the mark's rimMaterial. A popped rim on the ground places the sparks (sparkPos,
+ * sparkRot) that a SparkScript follows.
  */
 using UnityEngine;
 
@@ -31,12 +34,17 @@ public class CarWheelScript : MonoBehaviour
 	private CarWheelColScript colScript;
 	private WheelCollider wheelCol;
 	private TireMarkScript currentMark;
+	private Mesh markMesh;
+	private Vector3 lastMarkPoint;
+	private Quaternion initialRotation;
+	private float spin;
 	private Transform currentSparks;
 
 	void Awake ()
 	{
 		for (Transform t = transform.parent; t && !carScript; t = t.parent)
 			carScript = t.GetComponent<VehicleParent>();
+		initialRotation = transform.localRotation;
 	}
 
 	void FindCollider ()
@@ -52,7 +60,8 @@ public class CarWheelScript : MonoBehaviour
 		if (!wheelCol) FindCollider();
 		if (!wheelCol) return;
 
-		transform.Rotate(wheelCol.rpm * 6 * Time.deltaTime, 0, 0);
+		spin += wheelCol.rpm * 6 * Time.deltaTime;
+		transform.localRotation = initialRotation * Quaternion.Euler(0, wheelCol.steerAngle, colScript.camber) * Quaternion.Euler(spin, 0, 0);
 
 		if (popped && RandomMatchmaker.repairTires) SetPopped(false);
 
@@ -66,9 +75,14 @@ public class CarWheelScript : MonoBehaviour
 			else if (!skidding && screech.isPlaying) screech.Stop();
 		}
 		if (skidding && !currentMark && ControlScript.tireMark) {
-			Transform mark = (Transform)Instantiate(ControlScript.tireMark, hit.point, Quaternion.LookRotation(carScript.transform.forward, hit.normal));
+			Transform mark = (Transform)Instantiate(ControlScript.tireMark, Vector3.zero, Quaternion.identity);
 			currentMark = mark.GetComponent<TireMarkScript>();
-		} else if (!skidding && currentMark) {
+			markMesh = mark.GetComponent<MeshFilter>().mesh;
+			if (popped) mark.renderer.material = currentMark.rimMaterial;
+		}
+		if (skidding && currentMark && (markMesh.vertexCount == 0 || (hit.point - lastMarkPoint).magnitude >= 1f / ControlScript.tireMarkQuality))
+			AddMarkSegment(hit);
+		if (currentMark && (!skidding || markMesh.vertexCount >= ControlScript.tireMarkLength * 2)) {
 			currentMark.done = true;
 			currentMark = null;
 		}
@@ -84,6 +98,29 @@ public class CarWheelScript : MonoBehaviour
 			Destroy(currentSparks.gameObject);
 			currentSparks = null;
 		}
+	}
+
+	// Two vertices across the contact point, the wheel's width apart, joined to the last two.
+	void AddMarkSegment (WheelHit hit)
+	{
+		Vector3[] verts = markMesh.vertices;
+		Color[] colors = markMesh.colors;
+		int[] tris = markMesh.triangles;
+		int n = verts.Length;
+		System.Array.Resize(ref verts, n + 2);
+		System.Array.Resize(ref colors, n + 2);
+		Vector3 side = hit.sidewaysDir * (popped ? colScript.rimWidth : colScript.width);
+		verts[n] = hit.point - side;
+		verts[n + 1] = hit.point + side;
+		colors[n] = colors[n + 1] = Color.white;
+		if (n > 0) {
+			System.Array.Resize(ref tris, tris.Length + 6);
+			System.Array.Copy(new int[] { n - 2, n, n - 1, n - 1, n, n + 1 }, 0, tris, tris.Length - 6, 6);
+		}
+		markMesh.vertices = verts;
+		markMesh.colors = colors;
+		markMesh.triangles = tris;
+		lastMarkPoint = hit.point;
 	}
 
 	void SetPopped (bool pop)

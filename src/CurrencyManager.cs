@@ -92,7 +92,7 @@ public class CurrencyManager : MonoBehaviour
 			OnlineVehicleManager.Instance.SetColour(ControlScript.Instance.GetVehicleName(), skin);
 			ControlScript.Instance.RefreshAppearancePage();
 		}
-		AnalyticsTracker.Instance.BoughtIAP(productId, 0);
+		AnalyticsTracker.Instance.BoughtIAP(productId, int.Parse(new string(Array.FindAll(Store.GetPrice(productId).ToCharArray(), char.IsDigit))));
 	}
 
 	void PurchaseFailed(string productId, bool shopItem)

@@ -294,6 +294,7 @@ public class ResultsManager : MonoBehaviour {
 						AwardCredits(thirdPlaceReward, false, true);
 					}
 				} else if (PhotonNetwork.player.GetScore() < bronzeScore) {
+					i = PlayersFinal.Length;
 					AwardCredits(bonusPlaceReward, false, false);
 				}
 			}

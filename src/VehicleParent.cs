@@ -958,6 +958,11 @@ public class VehicleParent : MonoBehaviour
 			AchievementTriggerManager.Instance.TyreTimerActive = true;
 			AchievementTriggerManager.Instance.TyreTimer = 0.0f;
 		}
+		if (gameObject.tag == "PlayerCar" && name == "PhotonBus(Clone)")
+		{
+			if (velMag * 2.23694f >= 50) AchievementTriggerManager.Instance.BusTimerActive = true;
+			else if (AchievementTriggerManager.Instance.BusTimerActive) AchievementTriggerManager.Instance.BusTimerFailed = true;
+		}
 
 		balanceGrounded = false;
 		normalAverage = Vector3.zero;
@@ -1267,7 +1272,7 @@ public class VehicleParent : MonoBehaviour
 		if (debugTeleport) {
 			if ((Input.GetAxis (ControlScript.changeCamPosButtonStatic) < 0 || Input.GetButtonDown(ControlScript.respawnButtonStatic))
 			    && !ai) {
-				rigidbody.MovePosition(ControlScript.spawnPoint);
+				rigidbody.MovePosition(ControlScript.Instance.spawnPointSet);
 				rigidbody.MoveRotation(Quaternion.LookRotation(ControlScript.spawnRot, Vector3.up));
 				rigidbody.velocity = Vector3.zero;
 				rigidbody.angularVelocity = Vector3.zero;

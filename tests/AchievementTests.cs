@@ -15,10 +15,13 @@ public class AchievementTests
 	static Collider Front(GameObject car) { return car.transform.Find("Colliders/frontcol").GetComponent<Collider>(); }
 	static void Enter(string path, Collider other) { Game.Find(path).SendMessage("OnTriggerEnter", other); }
 
-	// In an online room of our own, as a player who pressed "new game" in the lobby: our car, tagged PlayerCar.
-	static GameObject Online()
+	// In an online room of our own, as a player who pressed "new game" in the lobby: our car (of that
+	// garage number), tagged PlayerCar.
+	static GameObject Online(int vehicle = 0)
 	{
-		Game.Level1();
+		Game.Fresh();
+		PlayerPrefs.SetInt("MultiPlayerVehicle", vehicle);
+		Player.LoadLevel(1);
 		Player.Run(3f);
 		RandomMatchmaker.Instance.NewGame();
 		Player.Run(1f);
@@ -203,6 +206,24 @@ public class AchievementTests
 		Atm.CollectedBonusCrate();
 		Assert.True(Unlocked("On Home Turf"));
 		Assert.True(Unlocked("Special Delivery"));
+
+		// our Bus online over 50mph (25 m/s) for 61 s: the round's end unlocks "Bomb On The Bus!"; one dip fails it
+		for (int dip = 0; dip < 2; dip++)
+		{
+			GameObject bus = Online(20);
+			bus.GetComponent<VehicleParent>().GasPedalOn();
+			Time.timeScale = 30;
+			Time.fixedDeltaTime = 0.5f;
+			for (int i = 0; i < 126; i++)
+			{
+				bus.rigidbody.velocity = new Vector3(0, 0, dip == 1 && i == 60 ? 0 : 25);
+				Player.Frame();
+			}
+			Time.timeScale = 1;
+			RandomMatchmaker.Instance.photonView.RPC("EndCurrentGame", PhotonTargets.All, false);
+			Player.Run(2.1f);
+			Assert.Equal(dip == 0, Unlocked("Bomb On The Bus!"));
+		}
 	}
 
 	[Fact]

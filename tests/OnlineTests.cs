@@ -633,6 +633,17 @@ public class OnlineTests
 		Assert.Equal(1, PlayerPrefs.GetInt("FlagWins"));
 		Assert.Equal(1, PlayerPrefs.GetInt("FlagBest"));
 		Assert.Equal("FLAGS", RM.ScoresType.text);
+
+		// 4th of 5: the bonus place pays once
+		int[] scores = { 9, 7, 5, 1 };
+		for (int i = 0; i < 4; i++) (i == 0 ? others[0] : Other("P" + (i + 2))).SetScore(scores[i]);
+		PhotonNetwork.player.SetScore(3);
+		Mark();
+		int exp = Exp;
+		RM.NewResultsScreen("Coins", false, false, false, 0);
+		Assert.Equal("Won 1 Credits", RM.creditsWon.text);
+		Assert.Equal(1, Earned);
+		Assert.Equal(exp + 1, Exp);
 	}
 
 	[Fact]

@@ -242,7 +242,8 @@ public class ReportingTests
 			tracker.FromGarageToShop();
 			tracker.NeedMoreCredits();
 			tracker.FromSoloToShop();
-			tracker.BoughtIAP("unlockall", 0);
+			Store.paid = true;
+			CurrencyManager.Instance.BuyIAP("2000credits", true);
 			tracker.UnlockedAchievement("Two Games In One");
 		});
 		foreach (string hit in new[] {
@@ -254,7 +255,7 @@ public class ReportingTests
 			"IAP Shop/Main Shop/Sent From: Garage/-1",
 			"IAP Shop/Main Shop/Sent From: More Credits Button/-1",
 			"IAP Shop/Main Shop/Sent From: Solo Mode Premium Button/-1",
-			"IAP/Purchased: unlockall/Complete/0",
+			"IAP/Purchased: 2000credits/Complete/299",
 			"Achievement/Unlocked/Two Games In One/-1" })
 			Assert.Contains("Analytics event: " + hit, log);
 	}

@@ -283,18 +283,18 @@ public class VehicleTests
 	[Fact]
 	public void J37_Respawn_and_reset_keys_and_auto_flip_after_two_seconds()
 	{
-		VehicleParent vp = Solo(7, () => PlayerPrefs.SetInt("MultiPlayerVehicle", 13));
+		VehicleParent vp = Solo(7, () => { PlayerPrefs.SetInt("MultiPlayerVehicle", 13); ControlScript.mapSelection = ControlScript.MapSelection.Mall; });
 		vp.transform.position = new Vector3(40, 3, 40);
 		Player.Press("Respawn");
 		Player.Frame();
 		Player.Release("Respawn");
-		Assert.Equal(ControlScript.spawnPoint, vp.transform.position);
+		Assert.Equal(Cs.MallMapSpawn, vp.transform.position);
 		vp.transform.eulerAngles = new Vector3(0, 0, 90);
 		Player.Press("Reset");
 		Player.Frame();
 		Player.Release("Reset");
 		Assert.Equal(1f, Vector3.Dot(vp.transform.up, Vector3.up), 3);
-		Assert.True(vp.transform.position.y > ControlScript.spawnPoint.y + 1f);
+		Assert.True(vp.transform.position.y > Cs.MallMapSpawn.y + 1f);
 
 		// tipped on its side: the ground holds it still
 		vp.transform.eulerAngles = new Vector3(0, 0, 120);
@@ -485,6 +485,11 @@ public class VehicleTests
 		Assert.True(vp.wheelCols[0].steerAngle > 1f);
 		Assert.Equal(vp.wheelCols[0].steerAngle * 0.1f, front.camber, 4);
 		Assert.Equal(0f, vp.wheelCols[2].steerAngle);
+		// the visual wheels: the front one yawed by its steer angle and tilted by its camber, the rear one not yawed
+		Vector3 axle = vp.wheelScripts[0].transform.localRotation * Vector3.right;
+		Assert.Equal(vp.wheelCols[0].steerAngle, MathF.Atan2(-axle.z, axle.x) * 57.2958f, 2);
+		Assert.Equal(front.camber, MathF.Asin(axle.y) * 57.2958f, 2);
+		Assert.Equal(0f, (vp.wheelScripts[2].transform.localRotation * Vector3.right).z, 4);
 
 		Assert.Equal(0f, Solo(1).wheelColScripts[0].camber);
 		CarWheelColScript mono = Solo(2).wheelColScripts[0];
@@ -544,11 +549,21 @@ public class VehicleTests
 	{
 		VehicleParent vp = Solo();
 		Collider ground = Solid("Ground");
-		Ground(vp, ground, 1f);
-		Player.Frame();
+		// a 2 s skid along z: one strip, a segment each 0.1 m (3 frames) from the first contact point
+		Vector3 start = vp.wheelCols[0].transform.position + new Vector3(0, -0.5f, 0.04f);
+		for (int i = 0; i < 120; i++)
+		{
+			vp.transform.position += new Vector3(0, 0, 0.04f);
+			Ground(vp, ground, 1f);
+			Player.Frame();
+		}
 		Assert.True(vp.wheelScripts[0].screech.isPlaying);
 		GameObject mark = GameObject.Find("TireMark(Clone)");
-		Assert.NotNull(mark);
+		Vector3[] v = mark.GetComponent<MeshFilter>().mesh.vertices;
+		Assert.Equal(start, v[0]);
+		Assert.All(v, p => Assert.Equal(start.x, p.x));
+		Assert.Equal(80, v.Length);
+		Assert.Equal(start.z + 4.68f, v[79].z, 3);
 		Ground(vp, ground);
 		Player.Frame();
 		Assert.False(vp.wheelScripts[0].screech.isPlaying);
@@ -559,6 +574,11 @@ public class VehicleTests
 		Assert.InRange(mark.GetComponent<MeshFilter>().mesh.colors[0].a, 0.01f, 0.99f);
 		Player.Run(1f);
 		Assert.True(mark == null);
+		// a popped wheel's mark takes the rim material
+		Ground(vp, Game.Get<Collider>("ClassicMap/Spikes"), 1f);
+		Player.Frame();
+		mark = GameObject.Find("TireMark(Clone)");
+		Assert.Same(mark.GetComponent<TireMarkScript>().rimMaterial, mark.renderer.sharedMaterial);
 	}
 
 	[Fact]

@@ -80,6 +80,7 @@ namespace UnityEngine
 		public int[] triangles { get { return (int[])tris.Clone(); } set { tris = (int[])value.Clone(); } }
 		public Vector2[] uv { get { return (Vector2[])uvs.Clone(); } set { uvs = (Vector2[])value.Clone(); } }
 		public Color[] colors { get { return (Color[])cols.Clone(); } set { cols = (Color[])value.Clone(); } }
+		public int vertexCount { get { return verts.Length; } }
 		public void RecalculateNormals() { if (norms.Length != verts.Length) norms = new Vector3[verts.Length]; }
 		public void RecalculateBounds() { }
 		public void Clear() { vertices = new Vector3[0]; normals = new Vector3[0]; triangles = new int[0]; uv = new Vector2[0]; }
