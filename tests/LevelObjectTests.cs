@@ -104,9 +104,9 @@ public class LevelObjectTests
 		ColourStairs stairs = Game.Get<ColourStairs>("LevelObjects/ColourStairs");
 		Renderer r = Game.Get<Renderer>("LevelObjects/ColourStairs");
 		Player.Run(0.2f);
-		Assert.Same(stairs.RedMat, r.material);
+		Assert.Same(stairs.RedMat, r.sharedMaterial);
 		Player.Run(0.15f);
-		Assert.Same(stairs.OrangeMat, r.material);
+		Assert.Same(stairs.OrangeMat, r.sharedMaterial);
 	}
 
 	[Fact]

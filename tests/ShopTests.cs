@@ -18,7 +18,7 @@ public class ShopTests
 	static Transform Paint { get { return Cs.AppearanceUpgradeList; } }
 	static Transform Decals { get { return Cs.DecalsUpgradeList; } }
 	static Transform Tuning { get { return Cs.TuningUpgradeList; } }
-	static Material Body(Transform model) { return model.Find("Renderer").GetComponent<Renderer>().material; }
+	static Material Body(Transform model) { return model.Find("Renderer").GetComponent<Renderer>().sharedMaterial; }
 	static string Day(int daysAgo) { return DateTime.Now.Date.AddDays(-daysAgo).ToString("M/d/yyyy h:mm:ss tt", CultureInfo.InvariantCulture); }
 
 	// Level 1 as a new user finds it: connected and logged in as the guest, the garage and the preview refreshed.
@@ -119,7 +119,11 @@ public class ShopTests
 	{
 		Garage();
 		PlayerPrefs.SetString("Limo_Locked", "False");
+		PlayerPrefs.SetString("Limo_Colour", "Red");
+		PlayerPrefs.SetString("Mini_Colour", "Blue");
 		RandomMatchmaker.Instance.RefreshGarage();
+		Assert.Equal(Color.red, Body(Entry("Limo").Find("Limo")).color);
+		Assert.Equal(Color.blue, Body(Entry("Mini").Find("Mini")).color);
 		Assert.True(Active(Entry("RWDCar"), "Selected"));
 		Assert.True(Active(Entry("Limo"), "Owned"));
 		Assert.True(Active(Entry("Bike"), "NotOwned"));
@@ -145,7 +149,7 @@ public class ShopTests
 		Assert.False(premium.Find("RWDCar").gameObject.activeSelf);
 		RandomMatchmaker.Instance.ApplyPremiumGarageColour("Tank", "gold", true);
 		Assert.Same(Cs.goldMaterial, Body(premium.Find("Tank/Tank")));
-		Assert.Same(Cs.goldMaterial, premium.Find("Tank/Tank/Turret/Cube").GetComponent<Renderer>().material);
+		Assert.Same(Cs.goldMaterial, premium.Find("Tank/Tank/Turret/Cube").GetComponent<Renderer>().sharedMaterial);
 	}
 
 	[Fact]
@@ -541,17 +545,20 @@ public class ShopTests
 		ColourManager paint = ColourManager.Instance;
 		Transform previews = Cs.GUIVehicles;
 		paint.ApplyColour(previews.Find("Tank").gameObject, true, "Red");
-		Assert.Same(paint.defaultMaterial, Body(previews.Find("Tank")));
+		Assert.Equal(Color.red, Body(previews.Find("Tank")).color);
 		Assert.Equal(Color.red, previews.Find("Tank/Turret/Cube").GetComponent<Renderer>().material.color);
 		paint.ApplyColour(previews.Find("Lotus").gameObject, true, "Gold");
-		Assert.Same(paint.goldMaterial, previews.Find("Lotus/CarBody").GetComponent<Renderer>().material);
+		Assert.Same(paint.goldMaterial, previews.Find("Lotus/CarBody").GetComponent<Renderer>().sharedMaterial);
 		paint.ApplyColour(previews.Find("Endear").gameObject, true, "Rainbow");
-		Assert.Same(paint.rainbowMaterial, previews.Find("Endear/Model/body").GetComponent<Renderer>().materials[0]);
+		Assert.Same(paint.rainbowMaterial, previews.Find("Endear/Model/body").GetComponent<Renderer>().sharedMaterials[0]);
 		paint.ApplyColour(previews.Find("LiteBike").gameObject, true, "Tartan");
 		Assert.Equal(new Color(0.5f, 0f, 0f), previews.Find("LiteBike/wheelF/carwheel/FrontWheel").GetComponent<Renderer>().material.color);
+		paint.ApplyColour(previews.Find("Racer").gameObject, true, "Cyan");
+		paint.ApplyColour(previews.Find("Bike").gameObject, true, "Orange");
+		Assert.Equal(Color.cyan, previews.Find("Racer/body").GetComponent<Renderer>().material.color);
 		PlayerPrefs.SetString("Hotrod_Colour", "Samba");
 		paint.ApplyColour(previews.Find("Hotrod").gameObject, true, "Null");
-		Assert.Same(paint.sambaMaterial, previews.Find("Hotrod/Spoiler/Cube").GetComponent<Renderer>().material);
+		Assert.Same(paint.sambaMaterial, previews.Find("Hotrod/Spoiler/Cube").GetComponent<Renderer>().sharedMaterial);
 	}
 
 	[Fact]

@@ -68,7 +68,7 @@ public class VehicleTests
 		Ground(vp, Solid("Ground"));
 		Player.Run(0.1f);
 		Assert.Equal(-0.1f, vp.rigidbody.centerOfMass.y, 3);
-		Assert.Same(ControlScript.boostMaterials[0], vp.boostFlames[1].renderer.material);
+		Assert.Same(ControlScript.boostMaterials[0], vp.boostFlames[1].renderer.sharedMaterial);
 		Assert.True(vp.engine.gameObject.activeSelf);
 
 		vp = Solo(0, () => PlayerPrefs.SetInt("AudioLevel", 0));
@@ -305,6 +305,11 @@ public class VehicleTests
 		Assert.Equal(1f, Vector3.Dot(vp.transform.up, Vector3.up), 3);
 		Assert.Equal(y + 2f, vp.transform.position.y, 3);
 		Assert.True(Unlocked("Clarkson Style"));
+
+		// on its side heading 90°: set upright, still heading 90°
+		vp.transform.eulerAngles = new Vector3(0, 90, 90);
+		for (int i = 0; i < 126; i++) { vp.rigidbody.velocity = Vector3.zero; Player.Frame(); }
+		Assert.True(vp.transform.forward == Vector3.right);
 	}
 
 	[Fact]
@@ -320,6 +325,11 @@ public class VehicleTests
 		Player.Run(0.2f);
 		Assert.True(vp.inWater && vp.crashing);
 		Assert.False(vp.shadow.enabled);
+		// ground below the airborne car: its shadow is put on it
+		Solid("Ground").transform.position = vp.transform.position - Vector3.up * 2;
+		Player.Frame();
+		Assert.True(vp.shadow.enabled);
+		Assert.Equal(0.5f, vp.shadow.nearClipPlane, 3);
 		Player.Run(5.5f);
 		Assert.True(vp.density > 1.5f);
 		Assert.False(vp.ignition);
@@ -421,6 +431,14 @@ public class VehicleTests
 		VehicleParent vp = Solo();
 		CameraScript cam = ControlScript.camScript;
 		Camera lens = cam.GetComponent<Camera>();
+		// ground just under the camera: it is lifted clear
+		Player.Run(2f);
+		Vector3 at = cam.transform.position;
+		Collider ground = Solid("Ground");
+		ground.transform.position = at - Vector3.up;
+		Ground(vp, ground);
+		Player.Run(0.2f);
+		Assert.True(cam.transform.position.y > at.y + 1f);
 		Player.Press("Camera Mode");
 		Player.Frame();
 		Player.Release("Camera Mode");
@@ -452,6 +470,11 @@ public class VehicleTests
 		vp.transform.position = new Vector3(100, 7, 0);
 		Player.Run(3f);
 		Assert.InRange(Vector3.Distance(cam.transform.position, vp.transform.position), 8f, 10f);
+		// a wall between them: the camera comes in front of it
+		Collider wall = Solid("Wall");
+		wall.transform.position = (cam.transform.position + vp.transform.position) / 2;
+		cam.SendMessage("OnTriggerStay", wall);
+		Assert.InRange(Vector3.Distance(cam.transform.position, vp.transform.position), 3f, 4.5f);
 		cam.ChangeCamera();
 		Player.Frame();
 		Assert.Same(vp.transform, cam.transform.parent);

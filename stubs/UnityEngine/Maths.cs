@@ -188,7 +188,7 @@ namespace UnityEngine
 			return Normalized(new Quaternion(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t));
 		}
 
-		static Quaternion Normalized(Quaternion q)
+		internal static Quaternion Normalized(Quaternion q)
 		{
 			float m = (float)Math.Sqrt(q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w);
 			if (m < 1e-12f) return identity;

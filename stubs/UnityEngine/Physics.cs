@@ -1,5 +1,6 @@
-// Stand-in for Unity's physics components: bodies keep their state and take impulses; no solver, no contacts.
+// Stand-in for Unity's physics components: bodies keep their state and take impulses; raycasts hit box and sphere colliders; no solver, no contacts.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -76,11 +77,52 @@ namespace UnityEngine
 
 	public class Collider : Component
 	{
+		// every collider made, for Physics.Raycast
+		internal static readonly List<Collider> all = new List<Collider>();
+		public Collider() { all.Add(this); }
 		internal bool isEnabled = true;
 		public bool enabled { get { return isEnabled; } set { isEnabled = value; } }
 		public bool isTrigger;
 		public PhysicMaterial material = new PhysicMaterial();
-		public bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) { hitInfo = default(RaycastHit); return false; }
+		// box and sphere colliders, placed by their transform; a ray that starts inside misses, as in Unity
+		public bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
+		{
+			hitInfo = default(RaycastHit);
+			Vector3 dir = ray.direction.normalized, normal = Vector3.zero, s = transform.lossyScale;
+			float t = -1f;
+			if (this is SphereCollider)
+			{
+				float r = ((SphereCollider)this).radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Max(Mathf.Abs(s.y), Mathf.Abs(s.z)));
+				Vector3 oc = ray.origin - transform.TransformPoint(((SphereCollider)this).center);
+				float b = Vector3.Dot(oc, dir), c = oc.sqrMagnitude - r * r;
+				if (c > 0 && b < 0 && b * b >= c) { t = -b - Mathf.Sqrt(b * b - c); normal = (oc + dir * t) / r; }
+			}
+			else if (this is BoxCollider)
+			{
+				// the slabs of the box in its own space, where t is still the world distance
+				BoxCollider box = (BoxCollider)this;
+				Vector3 o = transform.InverseTransformPoint(ray.origin) - box.center, d = transform.InverseTransformDirection(dir);
+				float[] oa = { o.x, o.y, o.z }, da = { d.x / s.x, d.y / s.y, d.z / s.z }, half = { box.size.x / 2, box.size.y / 2, box.size.z / 2 }, n = new float[3];
+				float near = float.NegativeInfinity, far = float.PositiveInfinity;
+				int axis = 0;
+				for (int i = 0; i < 3; i++)
+				{
+					if (da[i] == 0) { if (Mathf.Abs(oa[i]) > half[i]) return false; continue; }
+					float t1 = (-half[i] - oa[i]) / da[i], t2 = (half[i] - oa[i]) / da[i];
+					if (Mathf.Min(t1, t2) > near) { near = Mathf.Min(t1, t2); axis = i; }
+					far = Mathf.Min(far, Mathf.Max(t1, t2));
+				}
+				if (near <= far && near > 0)
+				{
+					t = near;
+					n[axis] = -Mathf.Sign(da[axis]);
+					normal = transform.TransformDirection(new Vector3(n[0], n[1], n[2]));
+				}
+			}
+			if (t < 0 || t > distance) return false;
+			hitInfo = new RaycastHit { point = ray.origin + dir * t, normal = normal, distance = t, collider = this };
+			return true;
+		}
 		public Rigidbody attachedRigidbody
 		{
 			get
@@ -175,14 +217,20 @@ namespace UnityEngine
 	{
 		public static Vector3 gravity = new Vector3(0, -9.81f, 0);
 
-		public static bool Raycast(Vector3 origin, Vector3 direction) { return false; }
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance) { return false; }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit) { hit = default(RaycastHit); return false; }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float distance) { hit = default(RaycastHit); return false; }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float distance, int layerMask) { hit = default(RaycastHit); return false; }
-		public static bool Raycast(Ray ray, out RaycastHit hit) { hit = default(RaycastHit); return false; }
-		public static bool Raycast(Ray ray, out RaycastHit hit, float distance) { hit = default(RaycastHit); return false; }
-		public static bool Raycast(Ray ray, out RaycastHit hit, float distance, int layerMask) { hit = default(RaycastHit); return false; }
+		// the nearest enabled, solid collider of an active object on the mask's layers
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float distance) { return Raycast(origin, direction, out hit, distance, -5); }
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float distance, int layerMask)
+		{
+			hit = default(RaycastHit);
+			bool found = false;
+			Collider.all.RemoveAll(c => c.destroyed);
+			foreach (Collider c in Collider.all)
+			{
+				RaycastHit h;
+				if (c.enabled && !c.isTrigger && (layerMask & 1 << c.gameObject.layer) != 0 && c.gameObject.activeInHierarchy && c.Raycast(new Ray(origin, direction), out h, found ? hit.distance : distance)) { hit = h; found = true; }
+			}
+			return found;
+		}
 
 		internal static void Reset() { gravity = new Vector3(0, -9.81f, 0); }
 	}

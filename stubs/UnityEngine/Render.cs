@@ -57,10 +57,17 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		Material[] mats = { new Material() };
+		// the copies this renderer made, as Unity makes one the first time material(s) is read; a clone makes its own
+		readonly List<Material> own = new List<Material>();
 		public bool enabled = true;
-		public Material material { get { return mats.Length > 0 ? mats[0] : null; } set { if (mats.Length == 0) mats = new Material[1]; mats[0] = value; } }
-		public Material sharedMaterial { get { return material; } set { material = value; } }
-		public Material[] materials { get { return mats; } set { mats = value ?? new Material[0]; } }
+		Material Own(int i)
+		{
+			if (mats[i] != null && !own.Contains(mats[i])) { mats[i] = new Material(mats[i]); own.Add(mats[i]); }
+			return mats[i];
+		}
+		public Material material { get { return mats.Length > 0 ? Own(0) : null; } set { sharedMaterial = value; } }
+		public Material sharedMaterial { get { return mats.Length > 0 ? mats[0] : null; } set { if (mats.Length == 0) mats = new Material[1]; mats[0] = value; } }
+		public Material[] materials { get { for (int i = 0; i < mats.Length; i++) Own(i); return mats; } set { mats = value ?? new Material[0]; } }
 		public Material[] sharedMaterials { get { return mats; } set { materials = value; } }
 	}
 	public class MeshRenderer : Renderer { }

@@ -11,7 +11,7 @@ namespace UnityEngine
 		internal readonly List<Transform> children = new List<Transform>();
 		Transform parentTransform;
 		public Vector3 localPosition = Vector3.zero;
-		public Quaternion localRotation = Quaternion.identity;
+		Quaternion localRot = Quaternion.identity;
 		public Vector3 localScale = Vector3.one;
 
 		public Transform parent
@@ -58,7 +58,10 @@ namespace UnityEngine
 		}
 		public Transform FindChild(string name) { return Find(name); }
 
-		Vector3 lossyScale { get { return parentTransform == null ? localScale : Vector3.Scale(parentTransform.lossyScale, localScale); } }
+		// as in Unity, a rotation is stored normalised
+		public Quaternion localRotation { get { return localRot; } set { localRot = Quaternion.Normalized(value); } }
+
+		internal Vector3 lossyScale { get { return parentTransform == null ? localScale : Vector3.Scale(parentTransform.lossyScale, localScale); } }
 
 		public Vector3 position
 		{
