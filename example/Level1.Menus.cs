@@ -21,14 +21,13 @@ public static partial class Levels
 			tab.baseSprite = unselected;
 		}
 
-		// The solo carousels: each item shows its name on "Label"; a vehicle item holds its preview model
-		// (the Pumpkin Kart item's model is named "Bus").
+		// The solo carousels: each item shows its name on "Label"; a vehicle item holds its preview model.
 		MainMenuManager menu = SceneRoot("MainMenuManager").GetComponent<MainMenuManager>();
 		for (int i = 0; i < control.SoloVehicles.Length; i++)
 		{
 			GameObject item = Child(menu.SoloVehicleCenter.gameObject, "Vehicle" + i);
 			Child(item, "Label", typeof(UILabel)).GetComponent<UILabel>().text = DisplayNames[i];
-			Model(Child(item, DisplayNames[i] == "Pumpkin Kart" ? "Bus" : PreviewNames[i]));
+			Model(Child(item, PreviewNames[i]));
 		}
 		menu.SoloVehicleSelectTarget = menu.SoloVehicleCenter.transform.Find("Vehicle0/RWDCar").gameObject;
 		for (int i = 0; i < MapNames.Length; i++)

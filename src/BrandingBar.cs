@@ -195,7 +195,8 @@ public class BrandingBar : MonoBehaviour{
 			Debug.Log("Branding Bar: Opening " + moreGamesURL);
 		}
 		
-		//mini logo
+		//mini logo, kept on the bar when the window's height changes
+		miniLogoRect.y = Screen.height - 45;
 		counter ++;
 		if (counter == 9)
 		{

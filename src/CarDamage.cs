@@ -17,6 +17,11 @@ public class CarDamage : MonoBehaviour
 		/// Rest-shape vertices, indexed the same as the mesh they came from.
 		/// </summary>
 		public Vector3[] permaVerts;
+		/// <summary>
+		/// The collider's own mesh at rest; the meshes built here in its place are destroyed when
+		/// replaced, this one never.
+		/// </summary>
+		public Mesh restMesh;
 	}
 
 	public bool autoBounce;
@@ -80,6 +85,7 @@ public class CarDamage : MonoBehaviour
 		{
 			m_colliderData[i] = new VertexData();
 			m_colliderData[i].permaVerts = DeformColliders[i].sharedMesh.vertices;
+			m_colliderData[i].restMesh = DeformColliders[i].sharedMesh;
 		}
 
 
@@ -154,13 +160,13 @@ public class CarDamage : MonoBehaviour
 		{
 			Vector3 currentRotation = AnglesToVector(T.localEulerAngles);
 			Vector3 maxNodeVariation = new Vector3(maxNodeRotation, maxNodeRotation, maxNodeRotation);
-			Vector3 nodeMax = currentRotation + maxNodeVariation;
-			Vector3 nodeMin = currentRotation - maxNodeVariation;
+			Vector3 nodeMax = originalLocalRot + maxNodeVariation;
+			Vector3 nodeMin = originalLocalRot - maxNodeVariation;
 			// deformPower is set only inside deformRadius, so if deformNodeRadius is larger, the
 			// outer band reports a change but turns by zero.
 			currentRotation += (deformPower * Random.onUnitSphere * maxNodeRotationStep);
-			// The clamp window is centred on the angles before this hit, so it bounds this step
-			// only.
+			// The clamp window is centred on the rest angles, so hits add up to at most
+			// maxNodeRotation from rest.
 			T.localEulerAngles = new Vector3(Mathf.Clamp(currentRotation.x, nodeMin.x, nodeMax.x),
 												Mathf.Clamp(currentRotation.y, nodeMin.y, nodeMax.y),
 												Mathf.Clamp(currentRotation.z, nodeMin.z, nodeMax.z));
@@ -243,6 +249,8 @@ public class CarDamage : MonoBehaviour
 				newMesh.triangles = DeformColliders[i].sharedMesh.triangles;
 				newMesh.RecalculateNormals();
 				newMesh.RecalculateBounds();
+				if(DeformColliders[i].sharedMesh != m_colliderData[i].restMesh)
+					Destroy(DeformColliders[i].sharedMesh);
 				DeformColliders[i].sharedMesh = newMesh;
 			}
 			rigidbody.centerOfMass = oldCOM;
@@ -272,6 +280,8 @@ public class CarDamage : MonoBehaviour
 					collisionMesh.vertices = DeformColliders[i].sharedMesh.vertices;
 					collisionMesh.triangles = DeformColliders[i].sharedMesh.triangles;
 					DeformMesh(collisionMesh, m_colliderData[i].permaVerts, DeformColliders[i].transform, collision.contacts, contactVector);
+					if(DeformColliders[i].sharedMesh != m_colliderData[i].restMesh)
+						Destroy(DeformColliders[i].sharedMesh);
 					DeformColliders[i].sharedMesh = collisionMesh;
 				}
 				rigidbody.centerOfMass = oldCOM;

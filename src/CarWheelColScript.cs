@@ -36,8 +36,6 @@ public class CarWheelColScript : MonoBehaviour {
 
 	//Initialize on start
 	void Start () {
-		wideEnhance = wideCol.GetComponent<WheelEnhance>();
-		vertEnhance = vertCol.GetComponent<WheelEnhance>();
 		wheelCol = GetComponent<WheelCollider>();																				//Grab wheel collider component reference
 		visualScript = visualWheel.GetComponent<CarWheelScript>();
 
@@ -65,6 +63,8 @@ public class CarWheelColScript : MonoBehaviour {
 		wideFric = 1 + ((width-0.15f)*0.1f);																			//Control sidewall friction for tire width
 		
 		if (vertCol && wideCol) {
+			wideEnhance = wideCol.GetComponent<WheelEnhance>();
+			vertEnhance = vertCol.GetComponent<WheelEnhance>();
 			vertCol.transform.localPosition = new Vector3(vertCol.transform.localPosition.x, wheelCol.radius*0.5f, vertCol.transform.localPosition.z);
 			wideCol.radius = width;
 			vertCol.radius = width;

@@ -13,7 +13,7 @@ public class CombineMeshScript : MonoBehaviour
 		{
 			combine[i].mesh = meshFilters[i].sharedMesh;
 
-			combine[i].transform = meshFilters[i].transform.localToWorldMatrix;
+			combine[i].transform = transform.worldToLocalMatrix * meshFilters[i].transform.localToWorldMatrix;
 			meshFilters[i].gameObject.SetActive(false);
 		}
 		transform.GetComponent<MeshFilter>().mesh = new Mesh();

@@ -312,9 +312,9 @@ public class ErrorHandler : MonoBehaviour
 
 		if (!PlayerPrefs.HasKey("MultiPlayerVehicle")) 
 		{
+			PlayerPrefs.SetInt("MultiPlayerVehicle", 0);
 			FinalOutput += "MultiPlayerVehicle was Corrupt. Reset to 0 (RWD Car)\n";
 		}
-		PlayerPrefs.SetInt("MultiPlayerVehicle", 0);
 
 		if (!PlayerPrefs.HasKey("Notifications")) 
 		{

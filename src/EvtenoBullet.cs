@@ -24,14 +24,6 @@ public class EvtenoBullet : UnityEngine.MonoBehaviour
 
     private void Update()
     {
-        // Position before this frame's move, used as the explosion origin so the push points away
-        // from the shell's path.
-        oldPosition = transform.position;
-
-        // Each call moves 1.5 units plus deltaTime along local forward, so 1.52 units at a
-        // deltaTime of 0.02. Speed therefore depends on how often Update and FixedUpdate run.
-        transform.Translate(UnityEngine.Vector3.forward * (UnityEngine.Time.deltaTime + 1.5f));
-
         if (lifeTimer < lifeTimerMax)
         {
             lifeTimer += UnityEngine.Time.deltaTime;
@@ -61,6 +53,11 @@ public class EvtenoBullet : UnityEngine.MonoBehaviour
 
     private void FixedUpdate()
     {
-        transform.Translate(UnityEngine.Vector3.forward * (UnityEngine.Time.deltaTime + 1.5f));
+        // Position before this step's move, used as the explosion origin so the push points away
+        // from the shell's path.
+        oldPosition = transform.position;
+
+        // Moves only here, 76 units a second along local forward: 1.52 units a 0.02 s step.
+        transform.Translate(UnityEngine.Vector3.forward * (UnityEngine.Time.deltaTime * 76f));
     }
 }

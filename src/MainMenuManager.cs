@@ -145,7 +145,7 @@ public class MainMenuManager : MonoBehaviour
         else if (name == "Pumpkin Kart")
         {
             vehicle = 14;
-            SoloVehicleSelectTarget = newTarget.transform.Find("Bus").gameObject;
+            SoloVehicleSelectTarget = newTarget.transform.Find("PumpkinKart").gameObject;
         }
         
 

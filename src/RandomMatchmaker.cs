@@ -1755,6 +1755,12 @@ public class RandomMatchmaker : Photon.MonoBehaviour {
 				PhotonNetwork.player.SetScore(0);
 				taggedZombie = false;
 				playersTaggedByUs = 0;
+				//Removing the Zombie status given on joining, as SetNextGameMode does
+				if (((string)PhotonNetwork.player.customProperties["InfectedStatus"]).ToString() == "Zombie") {
+						ExitGames.Client.Photon.Hashtable playerInfectRemove = new ExitGames.Client.Photon.Hashtable();
+						playerInfectRemove.Add("InfectedStatus", "Survivor");
+						PhotonNetwork.player.SetCustomProperties(playerInfectRemove);
+				}
 				SetModeTip(nextGameMode);
 				repairTires = true;
 		}

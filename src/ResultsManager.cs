@@ -114,8 +114,7 @@ public class ResultsManager : MonoBehaviour {
 		} else if (GameMode == "Infection") {
 			ZombieResultsLabel.gameObject.SetActive(true);
 			
-			PlayersFinal = new PhotonPlayer[PhotonNetwork.playerList.Length];
-			Array.Copy(PhotonNetwork.playerList, PlayersFinal, PhotonNetwork.playerList.Length);
+			SortByScore(); //ranked by tags
 			
 			//check how many survivors there were
 			int uninfectedSurvivors = 0;
@@ -259,7 +258,7 @@ public class ResultsManager : MonoBehaviour {
 			if (i == 0) {
 				//if first place
 				prevScore = PlayersFinal[i].GetScore();
-				if (PlayersFinal[0].ID == PhotonNetwork.player.ID) {
+				if (PhotonNetwork.player.GetScore() == prevScore) { //first, or tied with first
 					if (GameMode == "Coins") {
 						PlayerPrefs.SetInt("CoinWins", PlayerPrefs.GetInt("CoinWins") + 1);
 					} else if (GameMode == "Flag") {
@@ -352,7 +351,7 @@ public class ResultsManager : MonoBehaviour {
 		DecalTileNA.SetActive(false);
 		TileSelected[0].SetActive(true);
 		TilesOwned[0].SetActive(false);
-		currentVehicle = new GameObject();
+		currentVehicle = null;
 		if (AchievementTriggerManager.Instance.CurrentVehicle == AchievementTriggerManager.Vehicles.RWDCar) {
 			currentVehicle = RWDCar;
 		} else if (AchievementTriggerManager.Instance.CurrentVehicle == AchievementTriggerManager.Vehicles.Bike) {

@@ -1938,8 +1938,7 @@ public class VehicleParent : MonoBehaviour
 				Quaternion rotation = transform.rotation;
 				Vector3 position = transform.position;
 
-				rotation.x = 0;
-				rotation.z = 0;
+				rotation = Quaternion.Euler(0, rotation.eulerAngles.y, 0);
 				transform.rotation = rotation;
 
 				position.y += 2.0f;

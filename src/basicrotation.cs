@@ -89,6 +89,10 @@ public class basicrotation : MonoBehaviour
             if (!_in)
                 return;
 
+            // Only the carried car's own exit releases it.
+            if (other.gameObject.transform.parent.transform.parent.gameObject != playerCar)
+                return;
+
             if (ControlScript.Instance.multiPlayer && other.gameObject.transform.parent.transform.parent.gameObject.tag != "PlayerCar")
                 return;         
 

@@ -63,8 +63,8 @@ public class LevelObjectTests
 	{
 		Game.Level1();
 		GameObject shell = (GameObject)Object.Instantiate(Levels.Prefabs["Shell"], Vector3.zero, Quaternion.identity);
-		Player.Frame();
-		Assert.True(shell.transform.position.z > 1.5f);
+		Player.Run(1f);
+		Assert.InRange(shell.transform.position.z, 74f, 78f);
 		GameObject box = new GameObject("Box");
 		box.AddComponent<BoxCollider>();
 		Rigidbody body = box.AddComponent<Rigidbody>();
@@ -125,6 +125,21 @@ public class LevelObjectTests
 		GameObject combined = Game.Find("LevelObjects/CombinedMesh");
 		Assert.Equal(6, combined.GetComponent<MeshFilter>().mesh.vertices.Length);
 		Assert.False(combined.transform.Find("Part0").gameObject.activeSelf);
+
+		// a moved, turned and scaled owner: the parts keep their place in its own space
+		GameObject whole = new GameObject("Whole");
+		whole.AddComponent<MeshFilter>();
+		whole.AddComponent<MeshRenderer>();
+		whole.transform.position = new Vector3(5, 0, 0);
+		whole.transform.rotation = Quaternion.Euler(0, 90, 0);
+		whole.transform.localScale = new Vector3(2, 2, 2);
+		GameObject part = new GameObject("Part");
+		part.transform.parent = whole.transform;
+		part.transform.localPosition = new Vector3(1, 0, 0);
+		part.AddComponent<MeshFilter>().sharedMesh = new Mesh { vertices = new[] { Vector3.zero }, triangles = new int[0] };
+		whole.AddComponent<CombineMeshScript>();
+		Player.Frame();
+		Assert.True(whole.GetComponent<MeshFilter>().mesh.vertices[0] == new Vector3(1, 0, 0));
 	}
 
 	[Fact]

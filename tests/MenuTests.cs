@@ -290,7 +290,7 @@ public class MenuTests
 		{
 			CenterVehicle(i);
 			Assert.Equal(Levels.DisplayNames[i], Menu.SoloVehicleName.text);
-			Assert.Equal(i == 14 ? "Bus" : Levels.PreviewNames[i], Menu.SoloVehicleSelectTarget.name);
+			Assert.Equal(Levels.PreviewNames[i], Menu.SoloVehicleSelectTarget.name);
 		}
 		Assert.False(Menu.VehicleSelectPremiumButton.activeSelf);
 		CenterVehicle(3);

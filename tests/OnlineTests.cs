@@ -398,8 +398,12 @@ public class OnlineTests
 		Assert.Equal("New Mode: Coins", Text("ModeCountdown").text);
 		Assert.Equal(Color.yellow, Text("ModeCountdown").color);
 
-		// a late client gets the mode and the time left
+		// a late client gets the mode and the time left, and sheds the zombie status it joined with
+		Hashtable joined = new Hashtable();
+		joined["InfectedStatus"] = "Zombie";
+		PhotonNetwork.player.SetCustomProperties(joined);
 		PhotonServer.RPC(PhotonNetwork.playerList[1], MM.photonView, "SetNextGameModeTimerLate", 4f);
+		Assert.Equal("Survivor", PhotonNetwork.player.customProperties["InfectedStatus"]);
 		Player.Run(3f);
 		Assert.Equal("1", Text("ModeCountdown/ModeCountdownTimer").text);
 		Player.Run(1.1f);
@@ -644,6 +648,18 @@ public class OnlineTests
 		Assert.Equal("Won 1 Credits", RM.creditsWon.text);
 		Assert.Equal(1, Earned);
 		Assert.Equal(exp + 1, Exp);
+
+		// tied for the top in a room joined late, so listed second: still first place
+		Lobby();
+		PhotonServer.AddRoom("Alpha", 1, 6);
+		PhotonNetwork.JoinRoom("Alpha");
+		Player.Run(0.2f);
+		PhotonNetwork.playerList[0].SetScore(4);
+		PhotonNetwork.player.SetScore(4);
+		Mark();
+		RM.NewResultsScreen("Flag", false, false, false, 0);
+		Assert.True(RM.GoldTrophy.activeSelf);
+		Assert.Equal(15, Earned);
 	}
 
 	[Fact]

@@ -49,7 +49,7 @@ public class ReportingTests
 		Assert.Equal("False", PlayerPrefs.GetString("hotrod_Gold"));
 		Assert.Equal(0, PlayerPrefs.GetInt("GraphicsLevel"));
 		Assert.Equal("Guest", PlayerPrefs.GetString("Username"));
-		Assert.Equal(0, PlayerPrefs.GetInt("MultiPlayerVehicle"));
+		Assert.Equal(7, PlayerPrefs.GetInt("MultiPlayerVehicle"));
 		UILabel message = ErrorHandler.Instance.TestSaveDataMessage;
 		Assert.True(message.gameObject.activeSelf);
 		Assert.Equal("Save Data corruption was found. Some data has been restored to default values.", message.text);
@@ -296,7 +296,7 @@ public class ReportingTests
 		Player.Click(new Vector2(w - 80, 25));
 		Player.Frame();
 		Assert.Equal("http://www.moregames.example", Application.lastURL);
-		Player.Click(new Vector2(30, 70));
+		Player.Click(new Vector2(30, 25));
 		Player.Frame();
 		Assert.Equal(FOG.API.HomeURL, Application.lastURL);
 		Player.Click(new Vector2(95, 25));

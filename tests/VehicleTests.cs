@@ -310,6 +310,11 @@ public class VehicleTests
 		vp.transform.eulerAngles = new Vector3(0, 90, 90);
 		for (int i = 0; i < 126; i++) { vp.rigidbody.velocity = Vector3.zero; Player.Frame(); }
 		Assert.True(vp.transform.forward == Vector3.right);
+
+		// upside down, nose tipped 10°, heading 30°: set upright, still heading 30°
+		vp.transform.eulerAngles = new Vector3(10, 30, 180);
+		for (int i = 0; i < 126; i++) { vp.rigidbody.velocity = Vector3.zero; Player.Frame(); }
+		Assert.True(vp.transform.forward == Quaternion.Euler(0, 30, 0) * Vector3.forward);
 	}
 
 	[Fact]
@@ -518,6 +523,13 @@ public class VehicleTests
 		CarWheelColScript mono = Solo(2).wheelColScripts[0];
 		Assert.False(mono.steered);
 		Assert.Equal(0f, mono.camber);
+
+		// a wheel with no deflation capsules still sets up
+		foreach (CarWheelColScript bare in Cs.SoloVehicles[0].GetComponentsInChildren<CarWheelColScript>(true)) { bare.wideCol = null; bare.vertCol = null; }
+		Cs.SetSoloVehicle(0);
+		Cs.StartSoloMode();
+		Player.Frame();
+		Assert.Equal(0.5f, Cs.newVehicle.GetComponent<VehicleParent>().wheelColScripts[0].initialRadius);
 	}
 
 	[Fact]
@@ -534,6 +546,12 @@ public class VehicleTests
 		Assert.NotEqual(node, damage.DeformNodes[0].localPosition);
 		Assert.NotSame(collider, damage.DeformColliders[0].sharedMesh);
 		Assert.NotEqual(collider.vertices[0], damage.DeformColliders[0].sharedMesh.vertices[0]);
+		// a second hit replaces the dented collider mesh, which goes; the car's own mesh stays
+		Mesh dented = damage.DeformColliders[0].sharedMesh;
+		vp.SendMessage("OnCollisionEnter", Hit(vp.collider, Solid("Wall"), new Vector3(0, 0, -20)));
+		Player.Frame();
+		Assert.True(dented == null);
+		Assert.True(collider != null);
 		Player.Run(1f);
 		Assert.True(mesh.vertices[0].z < rest.z - 0.05f);
 		damage.autoBounce = true;
@@ -666,6 +684,12 @@ public class VehicleTests
 		float heading = vp.transform.eulerAngles.y;
 		Player.Run(1f);
 		Assert.Equal(25f, vp.transform.eulerAngles.y - heading, 0);
+		// another car leaving the platform does not release the carried one
+		GameObject other = new GameObject("frontcol");
+		other.transform.parent = new GameObject("Colliders").transform;
+		other.transform.parent.parent = new GameObject("OtherCar").transform;
+		platform.SendMessage("OnTriggerExit", other.AddComponent<BoxCollider>());
+		Assert.Same(platform.transform, vp.transform.parent);
 		platform.SendMessage("OnTriggerExit", Front(vp));
 		Assert.Null(vp.transform.parent);
 		Assert.False(PositionTracker.Instance.sendingWorldPosition);

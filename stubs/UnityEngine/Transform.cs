@@ -92,6 +92,15 @@ namespace UnityEngine
 		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
 		public Matrix4x4 localToWorldMatrix { get { return Matrix4x4.TRS(position, rotation, lossyScale); } }
+		public Matrix4x4 worldToLocalMatrix
+		{
+			get
+			{
+				Vector3 s = lossyScale;
+				Matrix4x4 unscale = Matrix4x4.TRS(Vector3.zero, Quaternion.identity, new Vector3(1f / s.x, 1f / s.y, 1f / s.z));
+				return unscale * Matrix4x4.TRS(Vector3.zero, Quaternion.Inverse(rotation), Vector3.one) * Matrix4x4.TRS(-position, Quaternion.identity, Vector3.one);
+			}
+		}
 
 		public void Translate(Vector3 t) { Translate(t, Space.Self); }
 		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z), Space.Self); }
