@@ -3,14 +3,9 @@
  * starts, so other code can read them through the static fields without holding a reference. The
  * arrays stay null until Start has run on an instance in the scene.
  */
-using System.Runtime.CompilerServices;
-using Holoville.HOTween;
-using Holoville.HOTween.Core;
-using Holoville.HOTween.Plugins;
-using VoxelBusters.NativePlugins;
-using VoxelBusters.Utility;
+using UnityEngine;
 
-public class AchievementSetup : UnityEngine.MonoBehaviour
+public class AchievementSetup : MonoBehaviour
 {
     /// <summary>
     /// Set in Start to whichever instance started last; a later instance replaces it.

@@ -2,15 +2,13 @@
  * Trigger volume that passes its AchievementName straight to the tracker's HitTrigger, skipping
  * all condition checks, when the local player's car front enters it during multiplayer.
  */
-using System.Runtime.CompilerServices;
-using VoxelBusters.NativePlugins;
-using VoxelBusters.Utility;
+using UnityEngine;
 
-public class AchievementTrigger : UnityEngine.MonoBehaviour
+public class AchievementTrigger : MonoBehaviour
 {
     public string AchievementName = string.Empty;
 
-    private void OnTriggerEnter(UnityEngine.Collider otherCollider)
+    private void OnTriggerEnter(Collider otherCollider)
     {
         if (!ControlScript.Instance.multiPlayer)
         {

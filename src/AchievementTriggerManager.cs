@@ -7,12 +7,9 @@
  * Timers advance in FixedUpdate while their active flags are set. ResetTrackers needs to run
  * between matches, or counters and timers from the last match carry over.
  */
-using System.Text;
-using System.Runtime.CompilerServices;
-using VoxelBusters.NativePlugins;
-using VoxelBusters.Utility;
+using UnityEngine;
 
-public class AchievementTriggerManager : UnityEngine.MonoBehaviour
+public class AchievementTriggerManager : MonoBehaviour
 {
     /// <summary>
     /// Other scripts reach the tracker only through this field, so a call made before Start has run
@@ -94,12 +91,12 @@ public class AchievementTriggerManager : UnityEngine.MonoBehaviour
     {
         if (BusTimerActive && !BusTimerFailed)
         {
-            BusTimer += UnityEngine.Time.deltaTime;
+            BusTimer += Time.deltaTime;
         }
 
         if (TyreTimerActive)
         {
-            TyreTimer += UnityEngine.Time.deltaTime;
+            TyreTimer += Time.deltaTime;
         }
     }
 
@@ -128,7 +125,7 @@ public class AchievementTriggerManager : UnityEngine.MonoBehaviour
 
         // Reads the saved preference for "On My First Whistle", so this condition passes only in a
         // Coliseum win after that key already holds "true".
-        if (achievementName == "On My Second Whistle" && CurrentMap == Maps.Coliseum && GameWon && UnityEngine.PlayerPrefs.GetString("Ach: On My First Whistle") == "true")
+        if (achievementName == "On My Second Whistle" && CurrentMap == Maps.Coliseum && GameWon && PlayerPrefs.GetString("Ach: On My First Whistle") == "true")
         {
             AchievementManager.Instance.CheckAchievement(achievementName);
         }

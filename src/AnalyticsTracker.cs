@@ -4,17 +4,12 @@
  * methods sends one analytics event for shop visits, purchases, achievements, save checks or games
  * played.
  */
-using System;
-using System.IO;
-using System.Security;
-using System.Runtime.CompilerServices;
-using VoxelBusters.Utility;
-using VoxelBusters.NativePlugins;
+using UnityEngine;
 
-public class AnalyticsTracker : UnityEngine.MonoBehaviour
+public class AnalyticsTracker : MonoBehaviour
 {
     public static AnalyticsTracker Instance = null;
-    public UnityEngine.GameObject ErrorPanel;
+    public GameObject ErrorPanel;
 
     private string exceptionMsg = "null";
 
@@ -28,7 +23,7 @@ public class AnalyticsTracker : UnityEngine.MonoBehaviour
     {
         Instance = this;
 
-        UnityEngine.Application.RegisterLogCallback(HandleException);
+        Application.RegisterLogCallback(HandleException);
     }
 
     private void Update()
@@ -38,20 +33,20 @@ public class AnalyticsTracker : UnityEngine.MonoBehaviour
         // the flag is still set.
         if (exceptionMsg != "null" && !errorFired)
         {
-            if (UnityEngine.Application.platform != UnityEngine.RuntimePlatform.WindowsEditor)
+            if (Application.platform != RuntimePlatform.WindowsEditor)
             {
                 Analytics.gua.sendExceptionHit(exceptionMsg, true);
                 ErrorHandler.Instance.TestSaveData();
-                UnityEngine.PlayerPrefs.SetInt("MultiPlayerVehicle", 0);
+                PlayerPrefs.SetInt("MultiPlayerVehicle", 0);
             }
 
             errorFired = true;
         }
     }
 
-    private void HandleException(string condition, string stackTrace, UnityEngine.LogType type)
+    private void HandleException(string condition, string stackTrace, LogType type)
     {
-        if (type == UnityEngine.LogType.Exception)
+        if (type == LogType.Exception)
         {
             // Keeps only the stack trace, not the condition text, and only for LogType.Exception;
             // errors and asserts are ignored.

@@ -3,11 +3,9 @@
  * symbol spellings and domain endings, and friendly replacement names. Both lists stay null until
  * an instance starts, and each instance that starts rebuilds them.
  */
-using System.Runtime.CompilerServices;
-using VoxelBusters.NativePlugins;
-using VoxelBusters.Utility;
+using UnityEngine;
 
-public class BannedWords : UnityEngine.MonoBehaviour
+public class BannedWords : MonoBehaviour
 {
     public static string[] BannedList;
     public static string[] NiceNames;

@@ -3,11 +3,9 @@
  * an object named "Goal", then calls GiveReward on the EvtenoGoal of the object tagged
  * "GoalReward".
  */
-using System.Runtime.CompilerServices;
-using VoxelBusters.NativePlugins;
-using VoxelBusters.Utility;
+using UnityEngine;
 
-public class EvtenoBall : UnityEngine.MonoBehaviour
+public class EvtenoBall : MonoBehaviour
 {
     private void Start()
     {
@@ -17,20 +15,20 @@ public class EvtenoBall : UnityEngine.MonoBehaviour
     {
     }
 
-    private void OnTriggerEnter(UnityEngine.Collider trigger)
+    private void OnTriggerEnter(Collider trigger)
     {
         if (trigger.gameObject.name == "Goal")
         {
             // Fires on every contact, and throws if no object carries the "GoalReward" tag.
-            UnityEngine.GameObject.FindGameObjectWithTag("GoalReward").GetComponent<EvtenoGoal>().GiveReward();
+            GameObject.FindGameObjectWithTag("GoalReward").GetComponent<EvtenoGoal>().GiveReward();
         }
     }
 
-    private void OnCollisionEnter(UnityEngine.Collision thecollision)
+    private void OnCollisionEnter(Collision collision)
     {
-        if (thecollision.gameObject.name == "Goal")
+        if (collision.gameObject.name == "Goal")
         {
-            UnityEngine.GameObject.FindGameObjectWithTag("GoalReward").GetComponent<EvtenoGoal>().GiveReward();
+            GameObject.FindGameObjectWithTag("GoalReward").GetComponent<EvtenoGoal>().GiveReward();
         }
     }
 }

@@ -3,19 +3,16 @@
  * tank, the camera or a player car, it pushes that object's rigidbody, spawns the explosion prefab
  * and destroys itself.
  */
-using System;
-using System.Runtime.CompilerServices;
-using VoxelBusters.NativePlugins;
-using VoxelBusters.Utility;
+using UnityEngine;
 
-public class EvtenoBullet : UnityEngine.MonoBehaviour
+public class EvtenoBullet : MonoBehaviour
 {
     public float colliderTimer;
     public float colliderTimerMax = 0.00001f;
     public float lifeTimer;
     public float lifeTimerMax = 2f;
-    public UnityEngine.Vector3 oldPosition;
-    public UnityEngine.GameObject explosion;
+    public Vector3 oldPosition;
+    public GameObject explosion;
 
     private void Start()
     {
@@ -26,15 +23,15 @@ public class EvtenoBullet : UnityEngine.MonoBehaviour
     {
         if (lifeTimer < lifeTimerMax)
         {
-            lifeTimer += UnityEngine.Time.deltaTime;
+            lifeTimer += Time.deltaTime;
         }
         else
         {
-            UnityEngine.Object.Destroy(gameObject);
+            Destroy(gameObject);
         }
     }
 
-    private void OnTriggerEnter(UnityEngine.Collider otherCollider)
+    private void OnTriggerEnter(Collider otherCollider)
     {
         if (otherCollider.transform.tag == "Tank" || otherCollider.transform.tag == "MainCamera" || otherCollider.transform.tag == "PlayerCar") 
         {
@@ -43,12 +40,12 @@ public class EvtenoBullet : UnityEngine.MonoBehaviour
 
         if (otherCollider.rigidbody) 
         {
-            otherCollider.transform.rigidbody.AddExplosionForce(6000f, oldPosition, 2f, 0f, UnityEngine.ForceMode.Impulse);
+            otherCollider.transform.rigidbody.AddExplosionForce(6000f, oldPosition, 2f, 0f, ForceMode.Impulse);
         }
 
-        UnityEngine.Object.Instantiate(explosion, transform.position, transform.rotation);
+        Instantiate(explosion, transform.position, transform.rotation);
 
-        UnityEngine.Object.Destroy(gameObject);
+        Destroy(gameObject);
     }
 
     private void FixedUpdate()
@@ -58,6 +55,6 @@ public class EvtenoBullet : UnityEngine.MonoBehaviour
         oldPosition = transform.position;
 
         // Moves only here, 76 units a second along local forward: 1.52 units a 0.02 s step.
-        transform.Translate(UnityEngine.Vector3.forward * (UnityEngine.Time.deltaTime * 76f));
+        transform.Translate(Vector3.forward * (Time.deltaTime * 76f));
     }
 }

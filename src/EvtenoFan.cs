@@ -1,11 +1,9 @@
 /*
  * Spins the fan about its local up axis at 200 degrees per second, independent of frame rate.
  */
-using System.Runtime.CompilerServices;
-using VoxelBusters.NativePlugins;
-using VoxelBusters.Utility;
+using UnityEngine;
 
-public class EvtenoFan : UnityEngine.MonoBehaviour
+public class EvtenoFan : MonoBehaviour
 {
     private void Start()
     {
@@ -13,6 +11,6 @@ public class EvtenoFan : UnityEngine.MonoBehaviour
 
     private void Update()
     {
-        transform.Rotate(UnityEngine.Vector3.up * 200f * UnityEngine.Time.deltaTime);
+        transform.Rotate(Vector3.up * 200f * Time.deltaTime);
     }
 }

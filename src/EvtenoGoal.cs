@@ -2,11 +2,9 @@
  * Once GiveReward is called, slides the object along negative z at 3 units per second until z
  * passes -239.75. In multiplayer it also reports the football achievement through HitTrigger.
  */
-using System.Runtime.CompilerServices;
-using VoxelBusters.NativePlugins;
-using VoxelBusters.Utility;
+using UnityEngine;
 
-public class EvtenoGoal : UnityEngine.MonoBehaviour
+public class EvtenoGoal : MonoBehaviour
 {
     private bool giveReward;
 
@@ -20,14 +18,14 @@ public class EvtenoGoal : UnityEngine.MonoBehaviour
         {
             if (transform.position.z > -239.75f)
             {
-                transform.position = new UnityEngine.Vector3(transform.position.x, transform.position.y, transform.position.z - UnityEngine.Time.deltaTime * 3f);
+                transform.position = new Vector3(transform.position.x, transform.position.y, transform.position.z - Time.deltaTime * 3f);
             }
         }
     }
 
     public void GiveReward()
     {
-        UnityEngine.Debug.Log("Give Reward");
+        Debug.Log("Give Reward");
         giveReward = true;
 
         if (ControlScript.Instance.multiPlayer)

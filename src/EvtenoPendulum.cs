@@ -2,11 +2,9 @@
  * Swings the object back and forth about one axis chosen by its flags, up to 40.2 degrees each
  * side, following sin(time × 2). One full swing therefore takes about 3.14 seconds.
  */
-using System.Runtime.CompilerServices;
-using VoxelBusters.NativePlugins;
-using VoxelBusters.Utility;
+using UnityEngine;
 
-public class EvtenoPendulum : UnityEngine.MonoBehaviour
+public class EvtenoPendulum : MonoBehaviour
 {
     public bool left;
     public bool right;
@@ -25,19 +23,19 @@ public class EvtenoPendulum : UnityEngine.MonoBehaviour
         // same axis in phase.
         if (back)
         {
-            transform.localRotation = UnityEngine.Quaternion.AngleAxis(UnityEngine.Mathf.Sin(UnityEngine.Time.time * speed) * 40.2f, UnityEngine.Vector3.back);
+            transform.localRotation = Quaternion.AngleAxis(Mathf.Sin(Time.time * speed) * 40.2f, Vector3.back);
         }
         else if (forward)
         {
-            transform.localRotation = UnityEngine.Quaternion.AngleAxis(UnityEngine.Mathf.Sin(UnityEngine.Time.time * speed) * 40.2f, UnityEngine.Vector3.forward);
+            transform.localRotation = Quaternion.AngleAxis(Mathf.Sin(Time.time * speed) * 40.2f, Vector3.forward);
         }
         else if (left)
         {
-            transform.localRotation = UnityEngine.Quaternion.AngleAxis(UnityEngine.Mathf.Sin(UnityEngine.Time.time * speed) * 40.2f, UnityEngine.Vector3.left);
+            transform.localRotation = Quaternion.AngleAxis(Mathf.Sin(Time.time * speed) * 40.2f, Vector3.left);
         }
         else if (right)
         {
-            transform.localRotation = UnityEngine.Quaternion.AngleAxis(UnityEngine.Mathf.Sin(UnityEngine.Time.time * speed) * 40.2f, UnityEngine.Vector3.right);
+            transform.localRotation = Quaternion.AngleAxis(Mathf.Sin(Time.time * speed) * 40.2f, Vector3.right);
         }
     }
 }

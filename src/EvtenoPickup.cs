@@ -3,11 +3,9 @@
  * turn about world up at 50 degrees per second, coins and wheels about local forward at 50 and
  * 450, and anything else about local up at 50.
  */
-using System.Runtime.CompilerServices;
-using VoxelBusters.NativePlugins;
-using VoxelBusters.Utility;
+using UnityEngine;
 
-public class EvtenoPickup : UnityEngine.MonoBehaviour
+public class EvtenoPickup : MonoBehaviour
 {
     public bool capsule;
     public bool coin;
@@ -21,19 +19,19 @@ public class EvtenoPickup : UnityEngine.MonoBehaviour
     {
         if (capsule)
         {
-            transform.Rotate(UnityEngine.Vector3.up * 50f * UnityEngine.Time.deltaTime, UnityEngine.Space.World);
+            transform.Rotate(Vector3.up * 50f * Time.deltaTime, Space.World);
         }
         else if (coin)
         {
-            transform.Rotate(UnityEngine.Vector3.forward * 50f * UnityEngine.Time.deltaTime);
+            transform.Rotate(Vector3.forward * 50f * Time.deltaTime);
         }
         else if (wheel)
         {
-            transform.Rotate(UnityEngine.Vector3.forward * 450f * UnityEngine.Time.deltaTime);
+            transform.Rotate(Vector3.forward * 450f * Time.deltaTime);
         }
         else
         {
-            transform.Rotate(UnityEngine.Vector3.up * 50f * UnityEngine.Time.deltaTime);
+            transform.Rotate(Vector3.up * 50f * Time.deltaTime);
         }
     }
 }

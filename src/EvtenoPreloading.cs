@@ -3,55 +3,51 @@
  * a loading label through fixed messages by elapsed time, not by real load progress.
  */
 using System.Collections;
-using System.Collections.Generic;
-using System.Runtime.CompilerServices;
-using VoxelBusters.NativePlugins;
-using VoxelBusters.Utility;
+using UnityEngine;
 
-public class EvtenoPreloading : UnityEngine.MonoBehaviour
+public class EvtenoPreloading : MonoBehaviour
 {
     private float loadingTimer;
 
     private IEnumerator Start()
     {
-        UnityEngine.AsyncOperation async = UnityEngine.Application.LoadLevelAsync(1);
-        yield return async;
-        UnityEngine.Debug.Log("Loading complete");
+        yield return Application.LoadLevelAsync(1);
+        Debug.Log("Loading complete");
     }
 
     private void Update()
     {
-        loadingTimer += UnityEngine.Time.deltaTime;
+        loadingTimer += Time.deltaTime;
 
         // Looked up every frame through the "NGUI"-tagged object and its Loading/LoadingText
         // children; if any of them is missing, this throws.
-        UILabel LoadingLabel = UnityEngine.GameObject.FindGameObjectWithTag("NGUI").transform.Find("Loading").transform.Find("LoadingText").GetComponent<UILabel>();
+        UILabel loadingLabel = GameObject.FindGameObjectWithTag("NGUI").transform.Find("Loading").transform.Find("LoadingText").GetComponent<UILabel>();
 
         // Later thresholds overwrite earlier ones in the same frame; at 3.4 seconds, for example,
         // the label ends on "Loading Obstacles". Before 1 second the label keeps its scene text.
         if (loadingTimer >= 1)
         {
-            LoadingLabel.text = "Loading Textures";
+            loadingLabel.text = "Loading Textures";
         }
 
         if (loadingTimer >= 2)
         {
-            LoadingLabel.text = "Loading Vehicles";
+            loadingLabel.text = "Loading Vehicles";
         }
 
         if (loadingTimer >= 3)
         {
-            LoadingLabel.text = "Loading Obstacles";
+            loadingLabel.text = "Loading Obstacles";
         }
 
         if (loadingTimer >= 4)
         {
-            LoadingLabel.text = "Loading Items";
+            loadingLabel.text = "Loading Items";
         }
 
         if (loadingTimer >= 5)
         {
-            LoadingLabel.text = "Final Loading";
+            loadingLabel.text = "Final Loading";
         }
     }
 }

@@ -1,11 +1,9 @@
 /*
  * Rotates the obstacle about its local up axis at 300 degrees per second, scaled by frame time.
  */
-using System.Runtime.CompilerServices;
-using VoxelBusters.NativePlugins;
-using VoxelBusters.Utility;
+using UnityEngine;
 
-public class EvtenoSpinningObstacle : UnityEngine.MonoBehaviour
+public class EvtenoSpinningObstacle : MonoBehaviour
 {
     private void Start()
     {
@@ -13,6 +11,6 @@ public class EvtenoSpinningObstacle : UnityEngine.MonoBehaviour
 
     private void Update()
     {
-        transform.Rotate(UnityEngine.Vector3.up * 300f * UnityEngine.Time.deltaTime);
+        transform.Rotate(Vector3.up * 300f * Time.deltaTime);
     }
 }
