@@ -257,7 +257,7 @@ public class BrandingBar : MonoBehaviour{
 		_miniLogo = (Texture)Resources.Load("miniLogo_Sprite");
 		
 		customSkin = (GUISkin)Resources.Load("GradientStyle");
-		miniLogo = (Texture)(Resources.Load ("miniLogo_Sprite") as Texture);
+		miniLogo = Resources.Load ("miniLogo_Sprite") as Texture;
 		
 		//red > orange > yellow > green > blue > indigo > violet	
 		gradiant = new Texture2D(10,1);
@@ -284,11 +284,11 @@ public class BrandingBar : MonoBehaviour{
 	
 	private void loadButtons()
 	{
-		androidLogo = (Texture)(Resources.Load ("Playstore_ico") as Texture);
-		windowsLogo = (Texture)(Resources.Load ("Winstore_ico") as Texture);
-		iosLogo = (Texture)(Resources.Load ("Appstore_ico") as Texture);
-		amazonLogo = (Texture)(Resources.Load ("Amazon_ico") as Texture);
-		avatar = (Texture)(Resources.Load ("Getit_ico") as Texture);
+		androidLogo = Resources.Load ("Playstore_ico") as Texture;
+		windowsLogo = Resources.Load ("Winstore_ico") as Texture;
+		iosLogo = Resources.Load ("Appstore_ico") as Texture;
+		amazonLogo = Resources.Load ("Amazon_ico") as Texture;
+		avatar = Resources.Load ("Getit_ico") as Texture;
 		
 		buttonList = new ShopButton[4];
 		

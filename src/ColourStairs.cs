@@ -48,31 +48,31 @@ public class ColourStairs : MonoBehaviour
 	{
 		switch (stepColour) 
 		{
-			case ColourStairs.StepColour.Purple:
+			case StepColour.Purple:
 				gameObject.GetComponent<Renderer>().material = RedMat;
 				stepColour = StepColour.Red;
 				break;
-			case ColourStairs.StepColour.Red:
+			case StepColour.Red:
 				gameObject.GetComponent<Renderer>().material = OrangeMat;
 				stepColour = StepColour.Orange;
 				break;
-			case ColourStairs.StepColour.Orange:
+			case StepColour.Orange:
 				gameObject.GetComponent<Renderer>().material = YellowMat;
 				stepColour = StepColour.Yellow;
 				break;
-			case ColourStairs.StepColour.Yellow:
+			case StepColour.Yellow:
 				gameObject.GetComponent<Renderer>().material = GreenMat;
 				stepColour = StepColour.Green;
 				break;
-			case ColourStairs.StepColour.Green:
+			case StepColour.Green:
 				gameObject.GetComponent<Renderer>().material = BlueMat;
 				stepColour = StepColour.Blue;
 				break;
-			case ColourStairs.StepColour.Blue:
+			case StepColour.Blue:
 				gameObject.GetComponent<Renderer>().material = LightPurpleMat;
 				stepColour = StepColour.LightPurple;
 				break;
-			case ColourStairs.StepColour.LightPurple:
+			case StepColour.LightPurple:
 				gameObject.GetComponent<Renderer>().material = PurpleMat;
 				stepColour = StepColour.Purple;
 				break;

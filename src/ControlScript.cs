@@ -1468,7 +1468,7 @@ public class ControlScript : MonoBehaviour
 		
 		for(int i = 0; i < metalicPaints.Length; i++)
 		{
-			if(OnlineVehicleManager.Instance.GetUpgradeLevel(GetVehicleName(), (metalicPaints[i].gameObject as GameObject).name) == 0)
+			if(OnlineVehicleManager.Instance.GetUpgradeLevel(GetVehicleName(), metalicPaints[i].gameObject.name) == 0)
 			{
 				
 				metalicPaints[i].transform.FindChild("Purchased").gameObject.SetActive(false);
@@ -1476,14 +1476,14 @@ public class ControlScript : MonoBehaviour
 				metalicPaints[i].transform.FindChild("Cost").gameObject.SetActive(true);
 				metalicPaints[i].transform.FindChild("BuyButton").gameObject.SetActive(true);
 				metalicPaints[i].transform.FindChild("PreviewButton").gameObject.SetActive(true);
-				if(((metalicPaints[i].gameObject as GameObject).name == "gold") 
+				if((metalicPaints[i].gameObject.name == "gold") 
 				   || 
-				   (metalicPaints[i].gameObject as GameObject).name == "silver"){
-					colour = ((metalicPaints[i].gameObject as GameObject).name);
+				   metalicPaints[i].gameObject.name == "silver"){
+					colour = metalicPaints[i].gameObject.name;
 
 				}
 				currentCost = metalicPaints[i].transform.FindChild("Cost").GetComponent<UILabel>();
-				intCost = OnlineVehicleManager.Instance.GetUpgradeCost(GetVehicleName(), (metalicPaints[i].gameObject as GameObject).name);
+				intCost = OnlineVehicleManager.Instance.GetUpgradeCost(GetVehicleName(), metalicPaints[i].gameObject.name);
 				iAPCost = CurrencyManager.Instance.GetIAPCost(stringInstance + colour, false); 
 				if((iAPCost != string.Empty) && (iAPCost != "Store error")){
 					if((intCost > 0)) currentCost.text = intCost.ToString() + "cr or " + iAPCost ;
@@ -1601,19 +1601,19 @@ public class ControlScript : MonoBehaviour
 				{
 					if(j < 6) tuningList[i].transform.FindChild("BuyButton" + j).gameObject.GetComponent<UIButton>().isEnabled = false; // Disable button for purchase at this level (activate later if this is the case)
 					
-					if(OnlineVehicleManager.Instance.GetUpgradeLevel(GetVehicleName(), (tuningList[i].gameObject as GameObject).name) == j && j < 6)
+					if(OnlineVehicleManager.Instance.GetUpgradeLevel(GetVehicleName(), tuningList[i].gameObject.name) == j && j < 6)
 					{
 						tuningList[i].transform.FindChild("Purchased").gameObject.SetActive(false);
 						tuningList[i].transform.FindChild("Cost").gameObject.SetActive(true);
 						tuningList[i].transform.FindChild("BuyButton" + j).gameObject.GetComponent<UIButton>().isEnabled = true; // Enable button for purchase at this level
 						currentCost = tuningList[i].transform.FindChild("Cost").GetComponent<UILabel>();
-						intCost = OnlineVehicleManager.Instance.GetUpgradeCost(GetVehicleName(), (tuningList[i].gameObject as GameObject).name);
+						intCost = OnlineVehicleManager.Instance.GetUpgradeCost(GetVehicleName(), tuningList[i].gameObject.name);
 						currentCost.text =  intCost + "cr." ;
 						if(j > 1){
 							isUnlocked = true;
 						}
 						
-					}else if(OnlineVehicleManager.Instance.GetUpgradeLevel(GetVehicleName(), (tuningList[i].gameObject as GameObject).name) == j && j == 6)
+					}else if(OnlineVehicleManager.Instance.GetUpgradeLevel(GetVehicleName(), tuningList[i].gameObject.name) == j && j == 6)
 					{
 						tuningList[i].transform.FindChild("Purchased").gameObject.SetActive(true);
 						tuningList[i].transform.FindChild("Cost").gameObject.SetActive(false);
@@ -1684,7 +1684,7 @@ public class ControlScript : MonoBehaviour
 		for(int i = 0; i < upgrades.Length; i++)
 		{
 			currentCost = upgrades[i].transform.FindChild("Cost").GetComponent<UILabel>();
-			currentCost.text = CurrencyManager.Instance.GetIAPCost((upgrades[i].gameObject as GameObject).name, true);
+			currentCost.text = CurrencyManager.Instance.GetIAPCost(upgrades[i].gameObject.name, true);
 		}
 		shopPurchaseError.SetActive(false);
 		videoSuccess.SetActive(false);

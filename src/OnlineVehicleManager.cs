@@ -292,12 +292,12 @@ public class OnlineVehicleManager : MonoBehaviour{
 	/// </summary>
 	private bool PremiumErrorCheck(string vehicleName, string upgradeType){
 
-		bool hasPremium = false;
+		bool hasVehicle = false;
 		bool hasType = false;
 		
 		for(int i=0;i<VehicleNames.Length;i++){
 			if(vehicleName.Contains (VehicleNames[i]))
-				hasPremium = true;
+				hasVehicle = true;
 		}
 		
 		for(int i=0;i<PremiumVisualTypes.Length;i++){
@@ -310,7 +310,7 @@ public class OnlineVehicleManager : MonoBehaviour{
 				hasType = true;
 		}
 			
-		if(hasPremium && hasType)
+		if(hasVehicle && hasType)
 			return true;
 		else
 			return false;

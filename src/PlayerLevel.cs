@@ -46,14 +46,14 @@ public class PlayerLevel : MonoBehaviour {
 	}
 
 	public void RefreshMenu() {
-		float starValue = playerEXP;
-		float sliderValue = levelEXPCap[playerLevel - 1];
+		float expValue = playerEXP;
+		float expCap = levelEXPCap[playerLevel - 1];
 			
 		playerLevelLabel.text = "Level: " + playerLevel;
 		playerLevelLandingLabel.text = "Level: " + playerLevel;
 		playerEXPLabel.text = "exp: " + playerEXP + "/" + levelEXPCap[playerLevel - 1];
-		expSlider.value = starValue/sliderValue;
-		expLandingSlider.value = starValue/sliderValue;
+		expSlider.value = expValue/expCap;
+		expLandingSlider.value = expValue/expCap;
 		
 		// Level 200 = Max Level
 		if (playerLevel == maxLevel) {

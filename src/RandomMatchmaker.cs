@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using System.Linq;
 
 public class RandomMatchmaker : Photon.MonoBehaviour {
 		public static RandomMatchmaker Instance = null;
@@ -720,7 +719,7 @@ public class RandomMatchmaker : Photon.MonoBehaviour {
 		public void OnPhotonCreateRoomFailed(object[] codeAndMsg) {
 				Debug.Log("Code&Msg: " + codeAndMsg.Length);
 				Debug.Log("Failed to create room. Error code: " + codeAndMsg[0]);
-				Debug.Log("Failed to create room. " + (string)codeAndMsg[1]);
+				Debug.Log("Failed to create room. " + codeAndMsg[1]);
 				Debug.Log("Error object: " + codeAndMsg[0].GetType());
 				/* Concurrency failure */
 				if ((short)codeAndMsg[0] == 32766 && createRoomFail < 5) {
@@ -732,7 +731,7 @@ public class RandomMatchmaker : Photon.MonoBehaviour {
 				UILabel errorCodeLabel = GameObject.FindGameObjectWithTag("NGUI").transform.Find("ErrorPopup").transform.Find("ErrorCode").gameObject.GetComponent<UILabel>();
 				UILabel errorMsgLabel = GameObject.FindGameObjectWithTag("NGUI").transform.Find("ErrorPopup").transform.Find("ErrorMessage").gameObject.GetComponent<UILabel>();
 				errorCodeLabel.text = "Error: " + codeAndMsg[0];
-				errorMsgLabel.text = "Failed to create room. " + (string)codeAndMsg[1];
+				errorMsgLabel.text = "Failed to create room. " + codeAndMsg[1];
 				GameObject.FindGameObjectWithTag("NGUI").transform.Find("Loading").gameObject.SetActive(false);
 				panelLoading.SetActive(false);
 				GameObject.FindGameObjectWithTag("NGUI").transform.Find("ErrorPopup").gameObject.SetActive(true);
@@ -740,12 +739,12 @@ public class RandomMatchmaker : Photon.MonoBehaviour {
 
 		public void OnPhotonJoinRoomFailed(object[] codeAndMsg) {
 				Debug.Log("Failed to join room. Error code: " + codeAndMsg[0]);
-				Debug.Log("Failed to join room. " + (string)codeAndMsg[1]);
+				Debug.Log("Failed to join room. " + codeAndMsg[1]);
 				loadingTimeout = -1;
 				UILabel errorCodeLabel = GameObject.FindGameObjectWithTag("NGUI").transform.Find("ErrorPopup").transform.Find("ErrorCode").gameObject.GetComponent<UILabel>();
 				UILabel errorMsgLabel = GameObject.FindGameObjectWithTag("NGUI").transform.Find("ErrorPopup").transform.Find("ErrorMessage").gameObject.GetComponent<UILabel>();
 				errorCodeLabel.text = "Error: " + codeAndMsg[0];
-				errorMsgLabel.text = "Failed to join room. " + (string)codeAndMsg[1];
+				errorMsgLabel.text = "Failed to join room. " + codeAndMsg[1];
 				GameObject.FindGameObjectWithTag("NGUI").transform.Find("Loading").gameObject.SetActive(false);
 				panelLoading.SetActive(false);
 				GameObject.FindGameObjectWithTag("NGUI").transform.Find("ErrorPopup").gameObject.SetActive(true);
@@ -853,8 +852,8 @@ public class RandomMatchmaker : Photon.MonoBehaviour {
 								goLabel.gameObject.SetActive(false);
 								if (gameMode == coinMode) {
 										GameObject[] coins = GameObject.FindGameObjectsWithTag("Coin");
-										foreach (GameObject gos in coins) {
-												PhotonNetwork.Destroy(gos);
+										foreach (GameObject coin in coins) {
+												PhotonNetwork.Destroy(coin);
 										}
 								}
 								if (gameMode == flagMode && flagObject != null) {
@@ -896,7 +895,7 @@ public class RandomMatchmaker : Photon.MonoBehaviour {
 										int survivorCounter = 0;
 										int zombieCounter = 0;
 										for (int x = 0; x < PhotonNetwork.playerList.Length; x++) {
-												if (((string)(PhotonNetwork.playerList[x].customProperties["InfectedStatus"])).ToString() == "Survivor") {
+												if (PhotonNetwork.playerList[x].customProperties["InfectedStatus"].ToString() == "Survivor") {
 														survivorCounter++;
 												} else {
 														zombieCounter++;
@@ -928,7 +927,7 @@ public class RandomMatchmaker : Photon.MonoBehaviour {
 		}
 
 		void Update () {
-				if (PhotonNetwork.connectionStateDetailed == global::PeerState.JoinedLobby) {
+				if (PhotonNetwork.connectionStateDetailed == PeerState.JoinedLobby) {
 						connectionStatusText.text = "Connected";
 						if (connectingIcon.activeSelf) {
 								connectingIcon.SetActive(false);
@@ -946,7 +945,7 @@ public class RandomMatchmaker : Photon.MonoBehaviour {
 								LoginFLATUI();
 								loadingAnimation.wrapMode = WrapMode.Once;
 						}
-				} else if (PhotonNetwork.connectionStateDetailed == global::PeerState.PeerCreated) {
+				} else if (PhotonNetwork.connectionStateDetailed == PeerState.PeerCreated) {
 						connectionStatusText.text = "not connected";
 						loadingAnimation.wrapMode = WrapMode.Once;
 						loadingAnimation.Stop();
@@ -962,12 +961,12 @@ public class RandomMatchmaker : Photon.MonoBehaviour {
 						garageAvailable.SetActive(false);
 						premiumGarageAvailable.SetActive(false);
 						premiumGarageUnavailable.SetActive(true);
-				} else if (PhotonNetwork.connectionStateDetailed != global::PeerState.Joining
-				           && PhotonNetwork.connectionStateDetailed != global::PeerState.Joined
-				           && PhotonNetwork.connectionStateDetailed != global::PeerState.ConnectingToGameserver
-				           && PhotonNetwork.connectionStateDetailed != global::PeerState.ConnectedToGameserver
-				           && PhotonNetwork.connectionStateDetailed != global::PeerState.Authenticating
-				           && PhotonNetwork.connectionStateDetailed != global::PeerState.ConnectingToGameserver) {
+				} else if (PhotonNetwork.connectionStateDetailed != PeerState.Joining
+				           && PhotonNetwork.connectionStateDetailed != PeerState.Joined
+				           && PhotonNetwork.connectionStateDetailed != PeerState.ConnectingToGameserver
+				           && PhotonNetwork.connectionStateDetailed != PeerState.ConnectedToGameserver
+				           && PhotonNetwork.connectionStateDetailed != PeerState.Authenticating
+				           && PhotonNetwork.connectionStateDetailed != PeerState.ConnectingToGameserver) {
 						connectionStatusText.text = PhotonNetwork.connectionStateDetailed.ToString();
 						connectingIcon.SetActive(true);
 						connectionStatusText.gameObject.SetActive(true);
@@ -989,9 +988,9 @@ public class RandomMatchmaker : Photon.MonoBehaviour {
 								lobbyRefreshTimer -= Time.deltaTime;
 						} else {
 								lobbyRefreshTimer = lobbyRefreshReset;
-								GameObject[] go = GameObject.FindGameObjectsWithTag("JoinGameButton");
-								foreach (GameObject gos in go) {
-										GameObject.Destroy(gos);
+								GameObject[] joinButtons = GameObject.FindGameObjectsWithTag("JoinGameButton");
+								foreach (GameObject joinButton in joinButtons) {
+										GameObject.Destroy(joinButton);
 								}
 								UIGrid aGrid = GameObject.FindGameObjectWithTag("UIGrid").GetComponent<UIGrid>();
 								playersOnlineLabel.text = PhotonNetwork.countOfPlayers.ToString();
@@ -1098,8 +1097,8 @@ public class RandomMatchmaker : Photon.MonoBehaviour {
 								foreach (GameObject go in gos) {
 										if (go != null) {
 												pv = go.GetComponent<PhotonView>();
-												Debug.Log("Player: " + pv.owner.name + " status is: " + ((string)pv.owner.customProperties["InfectedStatus"]));
-												if (((string)pv.owner.customProperties["InfectedStatus"]).ToString() == "Zombie" || ((string)pv.owner.customProperties["InfectedStatus"]).ToString() == "HostZombie") {
+												Debug.Log("Player: " + pv.owner.name + " status is: " + pv.owner.customProperties["InfectedStatus"]);
+												if (pv.owner.customProperties["InfectedStatus"].ToString() == "Zombie" || pv.owner.customProperties["InfectedStatus"].ToString() == "HostZombie") {
 														go.transform.Find("ZombieEffect").gameObject.SetActive(true);
 														Debug.Log("Zombie effect activated because someone else is a zombie");
 												} else {
@@ -1200,7 +1199,7 @@ public class RandomMatchmaker : Photon.MonoBehaviour {
 												foreach (GameObject go in gos) {
 														if (go != null) {
 																pv = go.GetComponent<PhotonView>();
-																if (pv != null && ((string)pv.owner.customProperties["InfectedStatus"]).ToString() == "Survivor") {
+																if (pv != null && pv.owner.customProperties["InfectedStatus"].ToString() == "Survivor") {
 																		if (nearestTarget == null) {
 																				nearestTarget = go;
 																		} else if (Vector3.Distance(player.transform.position, go.transform.position) < Vector3.Distance(player.transform.position, nearestTarget.transform.position)) {
@@ -1570,8 +1569,8 @@ public class RandomMatchmaker : Photon.MonoBehaviour {
 				if (gameMode == coinMode && PhotonNetwork.isMasterClient) {
 						Debug.Log("Coin Mode Ended");
 						GameObject[] coins = GameObject.FindGameObjectsWithTag("Coin");
-						foreach (GameObject gos in coins) {
-								PhotonNetwork.Destroy(gos);
+						foreach (GameObject coin in coins) {
+								PhotonNetwork.Destroy(coin);
 						}
 				}
 				if (gameMode == infectionMode && PhotonNetwork.isMasterClient) {
@@ -1675,7 +1674,7 @@ public class RandomMatchmaker : Photon.MonoBehaviour {
 				taggedZombie = false;
 				playersTaggedByUs = 0;
 				//Removing Zombie status so they don't get stuck
-				if (((string)PhotonNetwork.player.customProperties["InfectedStatus"]).ToString() == "Zombie") {
+				if (PhotonNetwork.player.customProperties["InfectedStatus"].ToString() == "Zombie") {
 						ExitGames.Client.Photon.Hashtable playerInfectRemove = new ExitGames.Client.Photon.Hashtable();
 						playerInfectRemove.Add("InfectedStatus", "Survivor");
 						PhotonNetwork.player.SetCustomProperties(playerInfectRemove);
@@ -1756,7 +1755,7 @@ public class RandomMatchmaker : Photon.MonoBehaviour {
 				taggedZombie = false;
 				playersTaggedByUs = 0;
 				//Removing the Zombie status given on joining, as SetNextGameMode does
-				if (((string)PhotonNetwork.player.customProperties["InfectedStatus"]).ToString() == "Zombie") {
+				if (PhotonNetwork.player.customProperties["InfectedStatus"].ToString() == "Zombie") {
 						ExitGames.Client.Photon.Hashtable playerInfectRemove = new ExitGames.Client.Photon.Hashtable();
 						playerInfectRemove.Add("InfectedStatus", "Survivor");
 						PhotonNetwork.player.SetCustomProperties(playerInfectRemove);

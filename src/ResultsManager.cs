@@ -116,8 +116,8 @@ public class ResultsManager : MonoBehaviour {
 			
 			SortByScore(); //ranked by tags
 			
-			//check how many survivors there were
-			int uninfectedSurvivors = 0;
+			//check how many zombies there were
+			int zombieCount = 0;
 			if (zombiesWin) {
 				Debug.Log("Zombies Win!");
 				ZombieResultsLabel.text = "Zombies\nWin!";
@@ -126,7 +126,7 @@ public class ResultsManager : MonoBehaviour {
 				ZombieResultsLabel.text = "Survivors\nWin!";
 				for (int i = 0; i < PhotonNetwork.playerList.Length; i++) {
 					if (PhotonNetwork.playerList[i].customProperties["InfectedStatus"].ToString() != "Survivor") {
-						uninfectedSurvivors ++;
+						zombieCount ++;
 					}
 				}
 			}	
@@ -139,7 +139,7 @@ public class ResultsManager : MonoBehaviour {
 				ZombieDetailLabel.text = "You escaped:\ntop prize!";
 				
 				AchievementTriggerManager.Instance.SurvivorWin = true;
-				if (uninfectedSurvivors == 7) {
+				if (zombieCount == 7) {
 					AchievementTriggerManager.Instance.HitTrigger("Can't Touch This");
 				}
 			} else if (hostZombie == true && zombiesWin == true) {

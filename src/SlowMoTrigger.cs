@@ -20,7 +20,7 @@ public class SlowMoTrigger : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		stuntTimer = 2.0f;
+		stuntTimer = stuntTimerMax;
 	}
 	
 	// Update is called once per frame
@@ -35,7 +35,7 @@ public class SlowMoTrigger : MonoBehaviour {
 			}
 			else{
 				stuntActive = false;
-				stuntTimer =2.0f;
+				stuntTimer = stuntTimerMax;
 				Time.timeScale = 1.0f;	
 				
 					

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using System.Linq;
 
 public class VehicleParent : MonoBehaviour
 {
@@ -826,7 +825,7 @@ public class VehicleParent : MonoBehaviour
 
 		if (vertFlipAxis != 0 && Mathf.Abs(angVel.x) < maxFlipSpeed) {
 			flip.x = vertFlipAxis * 10;
-		} else if (upDot > 0.8f && Mathf.Abs (rightDot) < 0.5f && System.Math.Sign(vertFlipAxis) != System.Math.Sign(angVel.x) && !crashing && stopFlip && diveFactor == 0) {
+		} else if (upDot > 0.8f && Mathf.Abs (rightDot) < 0.5f && Math.Sign(vertFlipAxis) != Math.Sign(angVel.x) && !crashing && stopFlip && diveFactor == 0) {
 			flip.x = (-Mathf.Sign(angVel.x) * Mathf.Pow(Mathf.Abs(angVel.x), 1.5f) * 10) * upDot;
         }
         else
@@ -836,7 +835,7 @@ public class VehicleParent : MonoBehaviour
         
         if (horFlipAxis != 0 && Mathf.Abs(angVel.y) < maxFlipSpeed) {
 			flip.y = horFlipAxis * 10;
-		} else if (Vector3.Dot(transform.forward, new Vector3(rigidbody.velocity.x, 0, rigidbody.velocity.z).normalized) > 0.9f && Mathf.Abs(upDot) > 0.5f && new Vector3(rigidbody.velocity.x, 0, rigidbody.velocity.z).sqrMagnitude > 25 && System.Math.Sign(horFlipAxis) != System.Math.Sign(angVel.y) && !crashing && stopFlip && diveFactor == 0) {
+		} else if (Vector3.Dot(transform.forward, new Vector3(rigidbody.velocity.x, 0, rigidbody.velocity.z).normalized) > 0.9f && Mathf.Abs(upDot) > 0.5f && new Vector3(rigidbody.velocity.x, 0, rigidbody.velocity.z).sqrMagnitude > 25 && Math.Sign(horFlipAxis) != Math.Sign(angVel.y) && !crashing && stopFlip && diveFactor == 0) {
 			flip.y = (-Mathf.Sign(angVel.y) * Mathf.Pow(Mathf.Abs(angVel.y), 1.5f) * 10) * Vector3.Dot(new Vector3(transform.forward.x, 0, transform.forward.z).normalized, new Vector3(rigidbody.velocity.x, 0, rigidbody.velocity.z).normalized);
 		} else {
 			flip.y = 0;
@@ -844,7 +843,7 @@ public class VehicleParent : MonoBehaviour
 
 		if (rollFlipAxis != 0 && Mathf.Abs(angVel.z) < maxFlipSpeed) {
 			flip.z = rollFlipAxis * 10;
-		} else if (upDot > 0.8f && Mathf.Abs(forwardDot) < 0.7f && Mathf.Abs (rightDot) < 0.5f && System.Math.Sign(rollFlipAxis) != System.Math.Sign(angVel.z) && !crashing && stopFlip && diveFactor == 0) {
+		} else if (upDot > 0.8f && Mathf.Abs(forwardDot) < 0.7f && Mathf.Abs (rightDot) < 0.5f && Math.Sign(rollFlipAxis) != Math.Sign(angVel.z) && !crashing && stopFlip && diveFactor == 0) {
 			flip.z = (-Mathf.Sign(angVel.z) * Mathf.Pow(Mathf.Abs (angVel.z), 1.5f) * 10) * upDot;
 		} else {
 			flip.z = 0;
