@@ -54,7 +54,7 @@ public static partial class Levels
 		idle.gameObject.SetActive(false);
 	}
 
-	// Each part of the game adds what its jobs need to the scene.
+	// Each part of the game adds what it needs to the scene.
 	static partial void MenusScene();
 	static partial void ShopScene();
 	static partial void OnlineScene();

@@ -39,7 +39,7 @@ public class AchievementTests
 	}
 
 	[Fact]
-	public void J132_Seventy_achievements_load_seeded_or_saved_and_the_general_page_shows()
+	public void Seventy_achievements_load_seeded_or_saved_and_the_general_page_shows()
 	{
 		Game.Fresh();
 		PlayerPrefs.SetString("Ach: Scrooge", "true");
@@ -59,7 +59,7 @@ public class AchievementTests
 	}
 
 	[Fact]
-	public void J133_Achievement_pages_list_rows_and_count_unlocked()
+	public void Achievement_pages_list_rows_and_count_unlocked()
 	{
 		Game.Level1();
 		ControlScript control = ControlScript.Instance;
@@ -99,7 +99,7 @@ public class AchievementTests
 	}
 
 	[Fact]
-	public void J134_Statistic_achievements_unlock_from_level_and_mode_stats()
+	public void Statistic_achievements_unlock_from_level_and_mode_stats()
 	{
 		Game.Fresh();
 		PlayerPrefs.SetInt("CoinWins", 1);
@@ -123,7 +123,7 @@ public class AchievementTests
 	}
 
 	[Fact]
-	public void J135_Unlock_saves_pays_queues_a_popup_and_reports()
+	public void Unlock_saves_pays_queues_a_popup_and_reports()
 	{
 		Game.Level1();
 		int before = Credits();
@@ -138,7 +138,7 @@ public class AchievementTests
 	}
 
 	[Fact]
-	public void J136_Trigger_manager_starts_on_defaults_runs_timers_and_clears_them_between_rounds()
+	public void Trigger_manager_starts_on_defaults_runs_timers_and_clears_them_between_rounds()
 	{
 		Game.Level1();
 		Assert.Equal(AchievementTriggerManager.Vehicles.RWDCar, Atm.CurrentVehicle);
@@ -168,7 +168,7 @@ public class AchievementTests
 	}
 
 	[Fact]
-	public void J137_Hit_trigger_unlocks_by_name_once()
+	public void Hit_trigger_unlocks_by_name_once()
 	{
 		Game.Level1();
 		int before = Credits();
@@ -182,7 +182,7 @@ public class AchievementTests
 	}
 
 	[Fact]
-	public void J138_Round_end_crate_and_level_up_test_their_conditions()
+	public void Round_end_crate_and_level_up_test_their_conditions()
 	{
 		Game.Level1();
 		Atm.CurrentMap = AchievementTriggerManager.Maps.Coliseum;
@@ -227,7 +227,7 @@ public class AchievementTests
 	}
 
 	[Fact]
-	public void J139_Achievement_trigger_fires_its_name_for_our_car_online_only()
+	public void Achievement_trigger_fires_its_name_for_our_car_online_only()
 	{
 		GameObject car = Solo();
 		Enter("ClassicMap/PrizeSlots", Front(car));
@@ -244,7 +244,7 @@ public class AchievementTests
 	}
 
 	[Fact]
-	public void J140_LiteBike_tunnel_needs_start_mid_finish_in_order()
+	public void LiteBike_tunnel_needs_start_mid_finish_in_order()
 	{
 		Collider front = Front(Online());
 		Enter("ClassicMap/LiteBikeTunnel/TunnelStart", front);
@@ -268,7 +268,7 @@ public class AchievementTests
 	}
 
 	[Fact]
-	public void J141_Popups_play_one_at_a_time_and_wait_for_the_results_screen_in_the_free_build()
+	public void Popups_play_one_at_a_time_and_wait_for_the_results_screen_in_the_free_build()
 	{
 		Online();
 		Atm.CurrentVehicle = AchievementTriggerManager.Vehicles.Bike;
@@ -301,7 +301,7 @@ public class AchievementTests
 	}
 
 	[Fact]
-	public void J141_Premium_build_plays_popups_on_the_results_screen()
+	public void Premium_build_plays_popups_on_the_results_screen()
 	{
 		Game.Fresh();
 		PlayerPrefs.SetString("UnlockedPremiumVersion", "true");
@@ -315,7 +315,7 @@ public class AchievementTests
 	}
 
 	[Fact]
-	public void J142_Popup_fades_in_shows_its_text_fades_out_and_goes()
+	public void Popup_fades_in_shows_its_text_fades_out_and_goes()
 	{
 		Game.Level1();
 		Atm.HitTrigger("Found A Wrench");
@@ -345,7 +345,7 @@ public class AchievementTests
 	}
 
 	[Fact]
-	public void J55_Slow_motion_trigger_moves_the_camera_and_ramps_time_back()
+	public void Slow_motion_trigger_moves_the_camera_and_ramps_time_back()
 	{
 		GameObject car = Solo();
 		Transform cam = ControlScript.Instance.mainCam;
@@ -367,7 +367,7 @@ public class AchievementTests
 	}
 
 	[Fact]
-	public void J56_Ball_into_goal_slides_the_goal_and_unlocks_online()
+	public void Ball_into_goal_slides_the_goal_and_unlocks_online()
 	{
 		Game.Level1();
 		GameObject goal = Game.Find("ClassicMap/Goal");

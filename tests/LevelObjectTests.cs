@@ -7,7 +7,7 @@ public class LevelObjectTests
 	static float Turned(Quaternion q) { return 2f * (float)System.Math.Acos(System.Math.Min(1f, Mathf.Abs(q.w))) * 57.29578f; }
 
 	[Fact]
-	public void J1_Preloader_loads_level_1_and_steps_its_label()
+	public void Preloader_loads_level_1_and_steps_its_label()
 	{
 		Game.Fresh();
 		Player.LoadLevel(0);
@@ -24,7 +24,7 @@ public class LevelObjectTests
 	}
 
 	[Fact]
-	public void J2_Spinner_steps_40_degrees_every_0075_s()
+	public void Spinner_steps_40_degrees_every_0075_s()
 	{
 		Game.Fresh();
 		Player.LoadLevel(0);
@@ -38,7 +38,7 @@ public class LevelObjectTests
 	}
 
 	[Fact]
-	public void J3_Frame_rate_target_and_counter()
+	public void Frame_rate_target_and_counter()
 	{
 		Game.Level1();
 		Assert.Equal(60, Application.targetFrameRate);
@@ -47,7 +47,7 @@ public class LevelObjectTests
 	}
 
 	[Fact]
-	public void J18_Button_pulses_towards_pulse_colour_and_back()
+	public void Button_pulses_towards_pulse_colour_and_back()
 	{
 		Game.Level1();
 		UIButton button = Game.Get<UIButton>("UI Root/PulseButton");
@@ -59,7 +59,7 @@ public class LevelObjectTests
 	}
 
 	[Fact]
-	public void J57_Shell_flies_then_hits_pushes_and_explodes()
+	public void Shell_flies_then_hits_pushes_and_explodes()
 	{
 		Game.Level1();
 		GameObject shell = (GameObject)Object.Instantiate(Levels.Prefabs["Shell"], Vector3.zero, Quaternion.identity);
@@ -83,7 +83,7 @@ public class LevelObjectTests
 	}
 
 	[Fact]
-	public void J58_Obstacles_swing_and_spin()
+	public void Obstacles_swing_and_spin()
 	{
 		Game.Level1();
 		Player.Run(1f);
@@ -98,7 +98,7 @@ public class LevelObjectTests
 	}
 
 	[Fact]
-	public void J59_Stairs_cycle_colours_every_015_s()
+	public void Stairs_cycle_colours_every_015_s()
 	{
 		Game.Level1();
 		ColourStairs stairs = Game.Get<ColourStairs>("LevelObjects/ColourStairs");
@@ -110,7 +110,7 @@ public class LevelObjectTests
 	}
 
 	[Fact]
-	public void J60_Texture_scrolls_by_time()
+	public void Texture_scrolls_by_time()
 	{
 		Game.Level1();
 		Player.Run(1f);
@@ -119,7 +119,7 @@ public class LevelObjectTests
 	}
 
 	[Fact]
-	public void J61_Child_meshes_merge_and_children_go_off()
+	public void Child_meshes_merge_and_children_go_off()
 	{
 		Game.Level1();
 		GameObject combined = Game.Find("LevelObjects/CombinedMesh");
@@ -143,7 +143,7 @@ public class LevelObjectTests
 	}
 
 	[Fact]
-	public void J62_Crate_particles_keep_world_rotation()
+	public void Crate_particles_keep_world_rotation()
 	{
 		Game.Level1();
 		GameObject crate = Game.Find("LevelObjects/Crate");
@@ -153,7 +153,7 @@ public class LevelObjectTests
 	}
 
 	[Fact]
-	public void J92_Arrow_points_at_its_target()
+	public void Arrow_points_at_its_target()
 	{
 		Game.Level1();
 		RandomMatchmaker.Instance.targetArrowObject.SetActive(true);
@@ -166,7 +166,7 @@ public class LevelObjectTests
 	}
 
 	[Fact]
-	public void J101_Drop_label_blinks_four_times_and_fader_holds_then_fades()
+	public void Drop_label_blinks_four_times_and_fader_holds_then_fades()
 	{
 		Game.Level1();
 		GameObject drop = Game.Find("UI Root/BonusDrop/DropLabel");
@@ -181,7 +181,7 @@ public class LevelObjectTests
 	}
 
 	[Fact]
-	public void J105_World_position_toggle()
+	public void World_position_toggle()
 	{
 		Game.Level1();
 		PositionTracker.Instance.WorldPositionToggle(true);
@@ -191,7 +191,7 @@ public class LevelObjectTests
 	}
 
 	[Fact]
-	public void J131_Garage_preview_turns_round_up()
+	public void Garage_preview_turns_round_up()
 	{
 		Game.Level1();
 		Player.Run(1f);
@@ -199,7 +199,7 @@ public class LevelObjectTests
 	}
 
 	[Fact]
-	public void J158_Web_shop_links_open()
+	public void Web_shop_links_open()
 	{
 		Game.Level1();
 		WebShop shop = Game.Get<WebShop>("WebShop");
@@ -214,7 +214,7 @@ public class LevelObjectTests
 	}
 
 	[Fact]
-	public void J162_and_J67_Static_word_and_achievement_lists_fill_on_start()
+	public void and_J67_Static_word_and_achievement_lists_fill_on_start()
 	{
 		Game.Level1();
 		Assert.Equal(24, AchievementSetup.GeneralAchievementTitle.Length);

@@ -36,7 +36,7 @@ public class MenuTests
 	static string Total { get { return Menu.GameOverScreen.transform.Find("TotalScoreText/Label").GetComponent<UILabel>().text; } }
 
 	[Fact]
-	public void J8_Menu_state_shows_its_panel_and_fills_shop_and_options()
+	public void Menu_state_shows_its_panel_and_fills_shop_and_options()
 	{
 		Game.Level1();
 		Assert.True(Flat.PanelMultiplayer.activeSelf);
@@ -61,7 +61,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void J9_Tab_buttons_set_the_state_and_show_their_sprite()
+	public void Tab_buttons_set_the_state_and_show_their_sprite()
 	{
 		Game.Level1();
 		FlatInterfaceButtonBehaviour lobby = Game.Get<FlatInterfaceButtonBehaviour>("UI Root/Tabs/MultiplayerMenu");
@@ -77,7 +77,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void J10_Escape_backs_out_of_pages_then_asks_to_quit()
+	public void Escape_backs_out_of_pages_then_asks_to_quit()
 	{
 		Game.Level1();
 		Control.Statistics();
@@ -118,7 +118,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void J11_Graphics_toggle_switches_low_and_high_and_reloads()
+	public void Graphics_toggle_switches_low_and_high_and_reloads()
 	{
 		Game.Level1();
 		GameObject oldControl = Control.gameObject;
@@ -140,7 +140,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void J12_Sound_toggle_mutes_and_unmutes()
+	public void Sound_toggle_mutes_and_unmutes()
 	{
 		Game.Level1();
 		Control.SoundToggle();
@@ -154,7 +154,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void J13_Notifications_toggle_tags_and_labels()
+	public void Notifications_toggle_tags_and_labels()
 	{
 		Game.Level1();
 		Control.NotificationsToggle();
@@ -168,7 +168,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void J14_FAQ_page_swaps_with_the_options()
+	public void FAQ_page_swaps_with_the_options()
 	{
 		Game.Level1();
 		Control.FAQPage();
@@ -180,7 +180,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void J15_Statistics_after_a_few_games()
+	public void Statistics_after_a_few_games()
 	{
 		Start(() => { PlayerPrefs.SetString("UnlockedPremiumVersion", "true"); PlayerPrefs.SetInt("CoinWins", 3); PlayerPrefs.SetInt("BonusDropsCollected", 2); PlayerPrefs.SetInt("InfectionZombieTags", 7); });
 		Control.Statistics();
@@ -208,7 +208,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void J16_Landing_and_daily_bonus_close()
+	public void Landing_and_daily_bonus_close()
 	{
 		Game.Level1();
 		Control.FirstLoginPanel.SetActive(true);
@@ -225,7 +225,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void J17_Updates_popup_stores_version_pages_round_and_closes()
+	public void Updates_popup_stores_version_pages_round_and_closes()
 	{
 		Start(() => PlayerPrefs.SetString("UpdatesPopup", "0.9"));
 		Application.platform = RuntimePlatform.WindowsWebPlayer;
@@ -249,7 +249,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void J19_Mode_toggle_switches_challenge_and_free_roam()
+	public void Mode_toggle_switches_challenge_and_free_roam()
 	{
 		Start(() => PlayerPrefs.SetInt("Highscore", 1234));
 		Assert.Equal("Challenge Mode", Menu.SoloModeSelectLabel.text);
@@ -265,7 +265,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void J20_Vehicle_carousel_free_build_keeps_the_RWD_car()
+	public void Vehicle_carousel_free_build_keeps_the_RWD_car()
 	{
 		Game.Level1();
 		Game.Get<FlatInterfaceButtonBehaviour>("UI Root/Tabs/SingleplayerMenu").SetMenuState();
@@ -282,7 +282,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void J20_Vehicle_carousel_premium_picks_each_vehicle_and_colours_it()
+	public void Vehicle_carousel_premium_picks_each_vehicle_and_colours_it()
 	{
 		Premium();
 		ControlScript.vehicleColourSolo = Color.green;
@@ -300,7 +300,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void J21_Map_carousel_sets_the_map_and_free_roam_off_Classic()
+	public void Map_carousel_sets_the_map_and_free_roam_off_Classic()
 	{
 		Game.Level1();
 		Game.Get<FlatInterfaceButtonBehaviour>("UI Root/Tabs/SingleplayerMenu").SetMenuState();
@@ -323,7 +323,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void J22_Solo_game_starts_on_the_Classic_and_the_Airport_map()
+	public void Solo_game_starts_on_the_Classic_and_the_Airport_map()
 	{
 		Game.Level1();
 		Control.StartSoloMode();
@@ -357,7 +357,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void J23_Colour_button_cycles_eleven_colours_solo_and_online()
+	public void Colour_button_cycles_eleven_colours_solo_and_online()
 	{
 		Game.Level1();
 		Game.Get<FlatInterfaceButtonBehaviour>("UI Root/Tabs/SingleplayerMenu").SetMenuState();
@@ -379,7 +379,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void J24_Out_of_fuel_beats_the_highscore_and_releases_the_pedals()
+	public void Out_of_fuel_beats_the_highscore_and_releases_the_pedals()
 	{
 		Start(() => PlayerPrefs.SetInt("PremiumPopup", 1));
 		Control.StartSoloMode();
@@ -400,7 +400,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void J24_Wrecked_car_misses_the_highscore()
+	public void Wrecked_car_misses_the_highscore()
 	{
 		Start(() => { PlayerPrefs.SetInt("PremiumPopup", 1); PlayerPrefs.SetInt("Highscore", 10000); });
 		Control.StartSoloMode();
@@ -415,7 +415,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void J25_First_game_over_in_the_free_build_offers_premium()
+	public void First_game_over_in_the_free_build_offers_premium()
 	{
 		Game.Level1();
 		Control.StartSoloMode();
@@ -447,7 +447,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void J26_Respawn_restarts_and_menu_shop_garage_reload()
+	public void Respawn_restarts_and_menu_shop_garage_reload()
 	{
 		Premium();
 		CenterVehicle(4);
@@ -485,7 +485,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void J26_Back_to_menu_from_an_online_round_disconnects()
+	public void Back_to_menu_from_an_online_round_disconnects()
 	{
 		Game.Level1();
 		Player.Run(6f);
@@ -503,7 +503,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void J27_Premium_purchase_turns_challenge_off_and_the_premium_buttons()
+	public void Premium_purchase_turns_challenge_off_and_the_premium_buttons()
 	{
 		Game.Level1();
 		CenterVehicle(5);
@@ -523,7 +523,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void J27_Unpaid_premium_purchase_keeps_the_free_build()
+	public void Unpaid_premium_purchase_keeps_the_free_build()
 	{
 		Game.Level1();
 		CurrencyManager.Instance.BuyIAP("unlockpremium", true);
@@ -533,7 +533,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void J41_Falling_off_the_map_goes_back_to_its_spawn()
+	public void Falling_off_the_map_goes_back_to_its_spawn()
 	{
 		Premium();
 		CenterMap(1);
@@ -548,7 +548,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void J143_Level_and_EXP_are_seeded_with_their_caps()
+	public void Level_and_EXP_are_seeded_with_their_caps()
 	{
 		Game.Level1();
 		Assert.Equal(1, PlayerPrefs.GetInt("PlayerLevel"));
@@ -561,7 +561,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void J144_J145_EXP_levels_up_saves_and_refreshes_the_labels()
+	public void EXP_levels_up_saves_and_refreshes_the_labels()
 	{
 		Game.Level1();
 		PlayerLevel level = PlayerLevel.Instance;
@@ -582,7 +582,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void J144_J145_No_EXP_at_the_last_level()
+	public void No_EXP_at_the_last_level()
 	{
 		Start(() => { PlayerPrefs.SetInt("PlayerLevel", 199); PlayerPrefs.SetInt("PlayerEXP", 100); });
 		PlayerLevel level = PlayerLevel.Instance;

@@ -94,7 +94,7 @@ public class OnlineTests
 	}
 
 	[Fact]
-	public void J66_First_login_as_Guest_opens_the_first_login_panel()
+	public void First_login_as_Guest_opens_the_first_login_panel()
 	{
 		Lobby(false);
 		Assert.Equal("Guest", PhotonNetwork.playerName);
@@ -112,7 +112,7 @@ public class OnlineTests
 	}
 
 	[Fact]
-	public void J67_Banned_name_at_login_becomes_a_nice_name()
+	public void Banned_name_at_login_becomes_a_nice_name()
 	{
 		Lobby(true, "BigDickDan");
 		Assert.Contains(PhotonNetwork.playerName, BannedWords.NiceNames);
@@ -120,7 +120,7 @@ public class OnlineTests
 	}
 
 	[Fact]
-	public void J68_SetUsername_and_the_initial_username()
+	public void SetUsername_and_the_initial_username()
 	{
 		Lobby(false);
 		MM.nameInput.value = "Speedy";
@@ -141,7 +141,7 @@ public class OnlineTests
 	}
 
 	[Fact]
-	public void J69_Legacy_login_popup()
+	public void Legacy_login_popup()
 	{
 		Lobby();
 		MM.SendMessage("ModeSelectMultiPlayerOnline");
@@ -162,7 +162,7 @@ public class OnlineTests
 	}
 
 	[Fact]
-	public void J70_Room_list_is_rebuilt_every_10_s()
+	public void Room_list_is_rebuilt_every_10_s()
 	{
 		Lobby();
 		PhotonServer.AddRoom("Alpha", 2, 6);
@@ -184,7 +184,7 @@ public class OnlineTests
 	}
 
 	[Fact]
-	public void J71_Create_join_listed_and_join_random()
+	public void Create_join_listed_and_join_random()
 	{
 		Lobby();
 		MM.NewGame();
@@ -215,7 +215,7 @@ public class OnlineTests
 	}
 
 	[Fact]
-	public void J72_Name_taken_join_failed_timeout_and_the_error_popup()
+	public void Name_taken_join_failed_timeout_and_the_error_popup()
 	{
 		Lobby();
 		PhotonServer.AddRoom("Guest's game", 1, 6);
@@ -251,7 +251,7 @@ public class OnlineTests
 	}
 
 	[Fact]
-	public void J72_Create_fails_after_five_taken_names()
+	public void Create_fails_after_five_taken_names()
 	{
 		Lobby();
 		PhotonServer.AddRoom("Guest's game", 1, 6);
@@ -264,7 +264,7 @@ public class OnlineTests
 	}
 
 	[Fact]
-	public void J73_Region_refresh_reconnects_to_the_best_server()
+	public void Region_refresh_reconnects_to_the_best_server()
 	{
 		Lobby();
 		MM.RefreshServer();
@@ -274,7 +274,7 @@ public class OnlineTests
 	}
 
 	[Fact]
-	public void J74_to_J76_Entering_a_room_spawns_the_own_car()
+	public void to_J76_Entering_a_room_spawns_the_own_car()
 	{
 		Lobby();
 		PlayerPrefs.SetInt("MultiPlayerVehicle", 2);
@@ -295,7 +295,7 @@ public class OnlineTests
 	}
 
 	[Fact]
-	public void J77_Ping_fps_player_list_and_escape()
+	public void Ping_fps_player_list_and_escape()
 	{
 		InRoom(1);
 		Player.Run(1.1f);
@@ -313,7 +313,7 @@ public class OnlineTests
 	}
 
 	[Fact]
-	public void J78_Quit_and_garage_prompts()
+	public void Quit_and_garage_prompts()
 	{
 		InRoom(0);
 		Camera ui = RM.UICamera;
@@ -330,7 +330,7 @@ public class OnlineTests
 	}
 
 	[Fact]
-	public void J79_Join_and_leave_notices_and_the_master_back_to_free_roam()
+	public void Join_and_leave_notices_and_the_master_back_to_free_roam()
 	{
 		List<PhotonPlayer> others = Scheduled("Coins");
 		Assert.Equal("Player - P2 joined", Text("PlayerUpdateLabel").text);
@@ -348,7 +348,7 @@ public class OnlineTests
 	}
 
 	[Fact]
-	public void J80_Nameplates_colours_and_the_masters_resend()
+	public void Nameplates_colours_and_the_masters_resend()
 	{
 		List<PhotonPlayer> others = InRoom(1);
 		GameObject enemy = GameObject.FindGameObjectWithTag("EnemyCar");
@@ -361,7 +361,7 @@ public class OnlineTests
 	}
 
 	[Fact]
-	public void J81_Master_schedules_a_random_mode_and_map()
+	public void Master_schedules_a_random_mode_and_map()
 	{
 		InRoom(2);
 		Player.Run(2.1f);
@@ -372,7 +372,7 @@ public class OnlineTests
 	}
 
 	[Fact]
-	public void J81_No_mode_a_third_time_in_a_row()
+	public void No_mode_a_third_time_in_a_row()
 	{
 		InRoom(1);
 		var flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
@@ -388,7 +388,7 @@ public class OnlineTests
 	}
 
 	[Fact]
-	public void J82_Countdown_to_the_next_mode()
+	public void Countdown_to_the_next_mode()
 	{
 		Scheduled("Coins");
 		PhotonServer.Sent.Clear();
@@ -411,7 +411,7 @@ public class OnlineTests
 	}
 
 	[Fact]
-	public void J83_J93_Coins_round_clock_and_end()
+	public void Coins_round_clock_and_end()
 	{
 		Scheduled("Coins");
 		Go();
@@ -431,7 +431,7 @@ public class OnlineTests
 	}
 
 	[Fact]
-	public void J83_Infection_and_flag_time_limits_by_map()
+	public void Infection_and_flag_time_limits_by_map()
 	{
 		Scheduled("Infection");
 		int map = (int)PhotonServer.Sent.Find(s => s.method == "SetNextGameMode").args[1];
@@ -446,7 +446,7 @@ public class OnlineTests
 	}
 
 	[Fact]
-	public void J84_Map_switch_fades_and_moves_the_car()
+	public void Map_switch_fades_and_moves_the_car()
 	{
 		InRoom(0);
 		PhotonServer.RPC(PhotonNetwork.player, MM.photonView, "SetMap", 2);
@@ -461,7 +461,7 @@ public class OnlineTests
 	}
 
 	[Fact]
-	public void J85_J86_Coins_fall_and_are_picked_up()
+	public void Coins_fall_and_are_picked_up()
 	{
 		Scheduled("Coins");
 		Go();
@@ -487,7 +487,7 @@ public class OnlineTests
 	}
 
 	[Fact]
-	public void J87_Coin_respawns_above_and_stops_on_first_hit()
+	public void Coin_respawns_above_and_stops_on_first_hit()
 	{
 		Scheduled("Coins");
 		Go();
@@ -509,7 +509,7 @@ public class OnlineTests
 	static void TimeLeft(float seconds) { PhotonServer.RPC(PhotonNetwork.player, MM.photonView, "SyncModeTimer", seconds); }
 
 	[Fact]
-	public void J94_J95_Coins_results_rank_and_pay_then_free_roam()
+	public void Coins_results_rank_and_pay_then_free_roam()
 	{
 		List<PhotonPlayer> others = Scheduled("Coins", 2);
 		Go();
@@ -546,7 +546,7 @@ public class OnlineTests
 	}
 
 	[Fact]
-	public void J97_Results_tiles_offer_the_car_two_unowned_and_a_decal()
+	public void Results_tiles_offer_the_car_two_unowned_and_a_decal()
 	{
 		Scheduled("Coins");
 		Go();
@@ -575,7 +575,7 @@ public class OnlineTests
 	}
 
 	[Fact]
-	public void J90_J91_Flag_spawns_is_captured_and_respawns()
+	public void Flag_spawns_is_captured_and_respawns()
 	{
 		List<PhotonPlayer> others = Scheduled("Flag");
 		Go();
@@ -622,7 +622,7 @@ public class OnlineTests
 	}
 
 	[Fact]
-	public void J95_First_place_wins_the_flag_round()
+	public void First_place_wins_the_flag_round()
 	{
 		List<PhotonPlayer> others = Scheduled("Flag");
 		Go();
@@ -663,7 +663,7 @@ public class OnlineTests
 	}
 
 	[Fact]
-	public void J88_J163_Host_zombie_tags_the_last_survivor_and_zombies_win()
+	public void Host_zombie_tags_the_last_survivor_and_zombies_win()
 	{
 		List<PhotonPlayer> others = Scheduled("Infection", 2, null, 1);
 		Assert.Equal("HostZombie", PhotonNetwork.player.customProperties["InfectedStatus"]);
@@ -708,7 +708,7 @@ public class OnlineTests
 	}
 
 	[Fact]
-	public void J163_A_survivor_crashed_into_turns_zombie()
+	public void A_survivor_crashed_into_turns_zombie()
 	{
 		List<PhotonPlayer> others = Scheduled("Infection", 1, null, 2);
 		Go();
@@ -729,7 +729,7 @@ public class OnlineTests
 	}
 
 	[Fact]
-	public void J89_Falling_off_as_a_survivor_is_a_suicide_tag()
+	public void Falling_off_as_a_survivor_is_a_suicide_tag()
 	{
 		Scheduled("Infection", 1, null, 2);
 		Go();
@@ -741,7 +741,7 @@ public class OnlineTests
 	}
 
 	[Fact]
-	public void J96_Survivors_win_when_the_clock_runs_out()
+	public void Survivors_win_when_the_clock_runs_out()
 	{
 		Scheduled("Infection", 1, null, 2);
 		Go();
@@ -757,7 +757,7 @@ public class OnlineTests
 	}
 
 	[Fact]
-	public void J98_J99_Cargo_plane_drops_a_crate_that_is_missed()
+	public void Cargo_plane_drops_a_crate_that_is_missed()
 	{
 		Scheduled("Coins", 1, true);
 		Go();
@@ -790,7 +790,7 @@ public class OnlineTests
 	}
 
 	[Fact]
-	public void J100_Crate_pickup_pays_the_reward()
+	public void Crate_pickup_pays_the_reward()
 	{
 		Scheduled("Coins", 1, true);
 		Go();
@@ -814,7 +814,7 @@ public class OnlineTests
 	}
 
 	[Fact]
-	public void J102_Idle_warning_cancel_and_kick()
+	public void Idle_warning_cancel_and_kick()
 	{
 		Scheduled("Coins");
 		Player.Run(10.2f);
@@ -840,7 +840,7 @@ public class OnlineTests
 	}
 
 	[Fact]
-	public void J103_Disconnect_popup_and_back_to_the_menu()
+	public void Disconnect_popup_and_back_to_the_menu()
 	{
 		InRoom(0);
 		PhotonController.Instance.Disconnect();
@@ -864,7 +864,7 @@ public class OnlineTests
 	}
 
 	[Fact]
-	public void J104_Switching_vehicle_in_a_room()
+	public void Switching_vehicle_in_a_room()
 	{
 		InRoom(0);
 		GameObject old = Car;

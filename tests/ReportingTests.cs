@@ -32,7 +32,7 @@ public class ReportingTests
 	}
 
 	[Fact]
-	public void J147_Save_data_check_repairs_bad_and_missing_keys_and_reports()
+	public void Save_data_check_repairs_bad_and_missing_keys_and_reports()
 	{
 		Game.Level1();
 		PlayerPrefs.SetInt("Bike", -4);
@@ -64,7 +64,7 @@ public class ReportingTests
 	}
 
 	[Fact]
-	public void J148_Error_buttons_reload_quit_and_close()
+	public void Error_buttons_reload_quit_and_close()
 	{
 		Game.Level1();
 		ErrorHandler handler = ErrorHandler.Instance;
@@ -91,7 +91,7 @@ public class ReportingTests
 	}
 
 	[Fact]
-	public void J149_and_J150_First_exception_is_reported_once_and_runs_the_check()
+	public void and_J150_First_exception_is_reported_once_and_runs_the_check()
 	{
 		Game.Level1();
 		ControlScript control = ControlScript.Instance;
@@ -121,7 +121,7 @@ public class ReportingTests
 	}
 
 	[Fact]
-	public void J151_Store_links_push_and_video_ads_by_build()
+	public void Store_links_push_and_video_ads_by_build()
 	{
 		string log = Game.Output(() => Game.Level1());
 		ControlScript control = ControlScript.Instance;
@@ -159,7 +159,7 @@ public class ReportingTests
 	}
 
 	[Fact]
-	public void J152_Rewarded_video_pays_15_or_tells_why_not()
+	public void Rewarded_video_pays_15_or_tells_why_not()
 	{
 		Game.Level1();
 		ControlScript control = ControlScript.Instance;
@@ -186,7 +186,7 @@ public class ReportingTests
 	}
 
 	[Fact]
-	public void J153_Interstitials_and_banner_in_the_free_build_only()
+	public void Interstitials_and_banner_in_the_free_build_only()
 	{
 		string log = Game.Output(() => Game.Level1());
 		ControlScript control = ControlScript.Instance;
@@ -219,7 +219,7 @@ public class ReportingTests
 	}
 
 	[Fact]
-	public void J154_More_games_and_banner_links_with_their_hits()
+	public void More_games_and_banner_links_with_their_hits()
 	{
 		Game.Level1();
 		GameObject control = ControlScript.Instance.gameObject;
@@ -236,7 +236,7 @@ public class ReportingTests
 	}
 
 	[Fact]
-	public void J155_Analytics_event_senders()
+	public void Analytics_event_senders()
 	{
 		Game.Level1();
 		AnalyticsTracker tracker = AnalyticsTracker.Instance;
@@ -270,7 +270,7 @@ public class ReportingTests
 	}
 
 	[Fact]
-	public void J156_One_persistent_branding_bar_signs_in()
+	public void One_persistent_branding_bar_signs_in()
 	{
 		NewRun();
 		string log = Game.Output(() => Game.Level1());
@@ -288,7 +288,7 @@ public class ReportingTests
 	}
 
 	[Fact]
-	public void J157_Branding_bar_buttons_open_their_pages()
+	public void Branding_bar_buttons_open_their_pages()
 	{
 		NewRun();
 		Game.Level1();

@@ -45,7 +45,7 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void J106_First_run_seeds_garage_keys_and_unlock_all_opens_everything()
+	public void First_run_seeds_garage_keys_and_unlock_all_opens_everything()
 	{
 		Game.Level1();
 		Assert.Equal(1, PlayerPrefs.GetInt("Bike_TopSpeed"));
@@ -66,7 +66,7 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void J107_Vehicle_queries_and_colour()
+	public void Vehicle_queries_and_colour()
 	{
 		Garage();
 		Assert.Equal(1, Ovm.GetUpgradeLevel("Monster Truck", "TopSpeed"));
@@ -88,7 +88,7 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void J108_Vehicle_index_and_name()
+	public void Vehicle_index_and_name()
 	{
 		Garage();
 		for (int i = 0; i < Levels.DisplayNames.Length; i++)
@@ -101,7 +101,7 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void J109_Current_vehicle_preview_shows_the_saved_vehicle()
+	public void Current_vehicle_preview_shows_the_saved_vehicle()
 	{
 		Garage();
 		Assert.True(Active(Cs.GUIVehicles, "RWDCar"));
@@ -115,7 +115,7 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void J110_Garage_list_marks_owned_and_selected_and_prices_the_rest()
+	public void Garage_list_marks_owned_and_selected_and_prices_the_rest()
 	{
 		Garage();
 		PlayerPrefs.SetString("Limo_Locked", "False");
@@ -140,7 +140,7 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void J111_Premium_garage_shows_one_model_and_previews_a_skin()
+	public void Premium_garage_shows_one_model_and_previews_a_skin()
 	{
 		Garage();
 		Transform premium = RandomMatchmaker.Instance.premiumGarageVehicles;
@@ -153,7 +153,7 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void J112_Select_a_vehicle_from_the_garage_list()
+	public void Select_a_vehicle_from_the_garage_list()
 	{
 		Garage();
 		PlayerPrefs.SetString("MonsterTruck_Locked", "False");
@@ -164,7 +164,7 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void J113_Select_a_vehicle_from_a_results_tile_switches_the_online_car()
+	public void Select_a_vehicle_from_a_results_tile_switches_the_online_car()
 	{
 		Online();
 		Ovm.UnlockAll();
@@ -179,7 +179,7 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void J114_Buy_requests_from_the_garage_the_results_tiles_and_the_Pumpkin_Kart_offer()
+	public void Buy_requests_from_the_garage_the_results_tiles_and_the_Pumpkin_Kart_offer()
 	{
 		Online();
 		ResultsManager results = Results();
@@ -202,7 +202,7 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void J115_Purchase_panel_shows_the_item_and_the_payment_buttons_its_type_allows()
+	public void Purchase_panel_shows_the_item_and_the_payment_buttons_its_type_allows()
 	{
 		Garage();
 		Request("Tank");
@@ -235,7 +235,7 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void J116_Payment_buttons_route_each_item_to_its_purchase()
+	public void Payment_buttons_route_each_item_to_its_purchase()
 	{
 		Garage();
 		CurrencyManager.Instance.Deposit(2000);
@@ -254,7 +254,7 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void J117_Buying_a_vehicle_with_enough_and_with_too_few_credits()
+	public void Buying_a_vehicle_with_enough_and_with_too_few_credits()
 	{
 		Garage();
 		CurrencyManager.Instance.Deposit(600);
@@ -285,7 +285,7 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void J118_IAP_purchases_grant_nothing_unpaid_and_their_product_when_paid()
+	public void IAP_purchases_grant_nothing_unpaid_and_their_product_when_paid()
 	{
 		Garage();
 		Request("Tank");
@@ -319,7 +319,7 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void J119_Vehicle_bought_success_unlocks_selects_and_shows_it()
+	public void Vehicle_bought_success_unlocks_selects_and_shows_it()
 	{
 		Garage();
 		Cs.VehicleBoughtSuccess("Limo");
@@ -330,7 +330,7 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void J120_Complete_and_failed_panels_and_closing_them()
+	public void Complete_and_failed_panels_and_closing_them()
 	{
 		Garage();
 		Pm.ShowCompletePanel("Hotrod", "Vehicle");
@@ -347,7 +347,7 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void J121_Customise_panels_show_one_page_at_a_time()
+	public void Customise_panels_show_one_page_at_a_time()
 	{
 		Garage();
 		Pm.ShowTuningPanel();
@@ -369,7 +369,7 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void J122_Tuning_page_enables_the_next_level_and_marks_the_top()
+	public void Tuning_page_enables_the_next_level_and_marks_the_top()
 	{
 		Garage();
 		Cs.RefreshTuningPage();
@@ -390,7 +390,7 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void J123_Paint_and_decal_pages_show_owned_rows_and_prices()
+	public void Paint_and_decal_pages_show_owned_rows_and_prices()
 	{
 		Garage();
 		PlayerPrefs.SetString("rwdcar_Gold", "True");
@@ -420,7 +420,7 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void J124_Upgrades_up_to_level_6_then_no_further()
+	public void Upgrades_up_to_level_6_then_no_further()
 	{
 		Garage();
 		CurrencyManager.Instance.Deposit(3000);
@@ -441,7 +441,7 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void J125_Cosmetic_and_IAP_paint_requests_open_the_purchase_panel()
+	public void Cosmetic_and_IAP_paint_requests_open_the_purchase_panel()
 	{
 		Garage();
 		On<UpgradeButton>(Paint, "BasicPaint/BuyButton").RequestBuyCosmetic();
@@ -459,7 +459,7 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void J126_Premium_decal_bought_with_credits()
+	public void Premium_decal_bought_with_credits()
 	{
 		Garage();
 		CurrencyManager.Instance.Deposit(500);
@@ -481,7 +481,7 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void J127_Select_and_preview_a_premium_skin()
+	public void Select_and_preview_a_premium_skin()
 	{
 		Garage();
 		PlayerPrefs.SetString("rwdcar_Jester", "True");
@@ -503,7 +503,7 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void J128_IAP_store_list_shows_prices_or_purchased()
+	public void IAP_store_list_shows_prices_or_purchased()
 	{
 		Garage();
 		Cs.RefreshIAPStore();
@@ -521,7 +521,7 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void J129_Shop_tabs_show_one_panel_and_the_popup_closes()
+	public void Shop_tabs_show_one_panel_and_the_popup_closes()
 	{
 		Garage();
 		Action[] tabs = { Cs.ShopShowCreditsPanel, Cs.ShopShowHornsPanel, Cs.ShopShowCargoDropPanel, Cs.ShopShowBoostPanel, Cs.ShopShowZombiePanel };
@@ -539,7 +539,7 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void J130_Colour_manager_paints_each_model_by_its_name()
+	public void Colour_manager_paints_each_model_by_its_name()
 	{
 		Garage();
 		ColourManager paint = ColourManager.Instance;
@@ -562,7 +562,7 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void J146_Wallet_balance_prices_and_daily_login()
+	public void Wallet_balance_prices_and_daily_login()
 	{
 		Garage();
 		CurrencyManager wallet = CurrencyManager.Instance;

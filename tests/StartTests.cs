@@ -17,7 +17,7 @@ public class StartTests
 	}
 
 	[Fact]
-	public void J4_Missing_keys_are_seeded()
+	public void Missing_keys_are_seeded()
 	{
 		Game.Level1();
 		Assert.Equal(0, PlayerPrefs.GetInt("Highscore", -1));
@@ -30,7 +30,7 @@ public class StartTests
 	}
 
 	[Fact]
-	public void J4_Saved_values_are_kept()
+	public void Saved_values_are_kept()
 	{
 		Game.Fresh();
 		PlayerPrefs.SetInt("Highscore", 77);
@@ -43,7 +43,7 @@ public class StartTests
 	}
 
 	[Fact]
-	public void J5_Low_graphics_and_silence_from_saved_settings_and_the_panels()
+	public void Low_graphics_and_silence_from_saved_settings_and_the_panels()
 	{
 		Game.Fresh();
 		PlayerPrefs.SetInt("GraphicsLevel", 0);
@@ -63,7 +63,7 @@ public class StartTests
 	}
 
 	[Fact]
-	public void J6_Free_build_is_locked_and_arms_the_popup_until_premium_is_bought()
+	public void Free_build_is_locked_and_arms_the_popup_until_premium_is_bought()
 	{
 		Game.Level1();
 		Assert.Equal("false", PlayerPrefs.GetString("UnlockedPremiumVersion"));
@@ -81,7 +81,7 @@ public class StartTests
 	}
 
 	[Fact]
-	public void J7_Statics_follow_the_scene_and_the_frame()
+	public void Statics_follow_the_scene_and_the_frame()
 	{
 		Game.Level1();
 		ControlScript control = ControlScript.Instance;
@@ -94,7 +94,7 @@ public class StartTests
 	}
 
 	[Fact]
-	public void J63_to_J65_Matchmaker_connects_and_logs_into_the_lobby()
+	public void to_J65_Matchmaker_connects_and_logs_into_the_lobby()
 	{
 		Game.Level1();
 		RandomMatchmaker matchmaker = RandomMatchmaker.Instance;
@@ -123,7 +123,7 @@ public class StartTests
 	}
 
 	[Fact]
-	public void J64_Lost_connection_shows_not_connected_and_the_landing_panel()
+	public void Lost_connection_shows_not_connected_and_the_landing_panel()
 	{
 		Game.Level1();
 		Player.Run(0.2f);
@@ -135,7 +135,7 @@ public class StartTests
 	}
 
 	[Fact]
-	public void J159_Demo_gui_shows_the_state_and_connects_or_disconnects()
+	public void Demo_gui_shows_the_state_and_connects_or_disconnects()
 	{
 		Demo();
 		Assert.Contains("Connect", Player.Drawn);
@@ -158,7 +158,7 @@ public class StartTests
 	}
 
 	[Fact]
-	public void J160_J161_Master_spawns_six_boxes_and_other_clients_boxes_are_kinematic()
+	public void Master_spawns_six_boxes_and_other_clients_boxes_are_kinematic()
 	{
 		Demo();
 		PhotonNetwork.ConnectUsingSettings("1.0");

@@ -59,7 +59,7 @@ public class VehicleTests
 	static bool Unlocked(string achievement) { return PlayerPrefs.GetString("Ach: " + achievement) == "true"; }
 
 	[Fact]
-	public void J28_Start_sets_up_wheels_speed_centre_of_mass_flames_and_mutes_audio()
+	public void Start_sets_up_wheels_speed_centre_of_mass_flames_and_mutes_audio()
 	{
 		VehicleParent vp = Solo();
 		Assert.Equal(4, vp.wheelCols.Length);
@@ -77,7 +77,7 @@ public class VehicleTests
 	}
 
 	[Fact]
-	public void J29_Remote_online_car_is_a_passive_copy()
+	public void Remote_online_car_is_a_passive_copy()
 	{
 		Online(0);
 		GameObject theirs = PhotonServer.Instantiate(PhotonServer.Join("Other"), "PhotonBike", Vector3.zero, Quaternion.identity);
@@ -90,7 +90,7 @@ public class VehicleTests
 	}
 
 	[Fact]
-	public void J30_Own_online_car_takes_its_stats_and_bought_upgrades()
+	public void Own_online_car_takes_its_stats_and_bought_upgrades()
 	{
 		VehicleParent vp = Online(2, () =>
 		{
@@ -108,7 +108,7 @@ public class VehicleTests
 	}
 
 	[Fact]
-	public void J31_Pedals_steering_and_boost_buttons_drive_the_inputs()
+	public void Pedals_steering_and_boost_buttons_drive_the_inputs()
 	{
 		VehicleParent vp = Solo();
 		vp.GasPedalOn();
@@ -139,7 +139,7 @@ public class VehicleTests
 	}
 
 	[Fact]
-	public void J32_Physics_step_sets_wheel_torque_brakes_steering_friction_and_grounding()
+	public void Physics_step_sets_wheel_torque_brakes_steering_friction_and_grounding()
 	{
 		VehicleParent vp = Solo();
 		Ground(vp, Solid("Ground"));
@@ -169,7 +169,7 @@ public class VehicleTests
 	}
 
 	[Fact]
-	public void J33_Steering_shrinks_with_speed_and_damage_gears_shift_and_engine_sounds_follow()
+	public void Steering_shrinks_with_speed_and_damage_gears_shift_and_engine_sounds_follow()
 	{
 		VehicleParent vp = Solo();
 		Ground(vp, Solid("Ground"));
@@ -210,7 +210,7 @@ public class VehicleTests
 	}
 
 	[Fact]
-	public void J34_Boost_pushes_plays_flames_burns_and_empty_boost_unlocks_achievement()
+	public void Boost_pushes_plays_flames_burns_and_empty_boost_unlocks_achievement()
 	{
 		VehicleParent vp = Solo();
 		Ground(vp, Solid("Ground"));
@@ -229,7 +229,7 @@ public class VehicleTests
 	}
 
 	[Fact]
-	public void J35_Air_time_and_spin_score_on_landing_and_drifts_score_and_refill_boost()
+	public void Air_time_and_spin_score_on_landing_and_drifts_score_and_refill_boost()
 	{
 		VehicleParent vp = Solo();
 		Collider ground = Solid("Ground");
@@ -259,7 +259,7 @@ public class VehicleTests
 	}
 
 	[Fact]
-	public void J36_Challenge_mode_drains_fuel_hits_damage_and_a_wreck_stalls()
+	public void Challenge_mode_drains_fuel_hits_damage_and_a_wreck_stalls()
 	{
 		VehicleParent vp = Solo();
 		Cs.ModeToggle();
@@ -281,7 +281,7 @@ public class VehicleTests
 	}
 
 	[Fact]
-	public void J37_Respawn_and_reset_keys_and_auto_flip_after_two_seconds()
+	public void Respawn_and_reset_keys_and_auto_flip_after_two_seconds()
 	{
 		VehicleParent vp = Solo(7, () => { PlayerPrefs.SetInt("MultiPlayerVehicle", 13); ControlScript.mapSelection = ControlScript.MapSelection.Mall; });
 		vp.transform.position = new Vector3(40, 3, 40);
@@ -318,7 +318,7 @@ public class VehicleTests
 	}
 
 	[Fact]
-	public void J38_Water_crashes_an_airborne_car_sinks_it_and_the_shadow_follows_grounding()
+	public void Water_crashes_an_airborne_car_sinks_it_and_the_shadow_follows_grounding()
 	{
 		VehicleParent vp = Solo();
 		Collider water = Game.Get<Collider>("ClassicMap/Water");
@@ -343,7 +343,7 @@ public class VehicleTests
 	}
 
 	[Fact]
-	public void J39_Crashes_spark_and_sound_and_set_the_achievement_flags()
+	public void Crashes_spark_and_sound_and_set_the_achievement_flags()
 	{
 		VehicleParent vp = Solo();
 		vp.SendMessage("OnCollisionEnter", Hit(vp.collider, Solid("Tunnel", "LiteBikeTunnel"), new Vector3(0, 0, -20)));
@@ -369,7 +369,7 @@ public class VehicleTests
 	}
 
 	[Fact]
-	public void J40_Idle_for_50_s_in_a_round_warns_and_speed_is_synchronised()
+	public void Idle_for_50_s_in_a_round_warns_and_speed_is_synchronised()
 	{
 		VehicleParent vp = Online(0);
 		PhotonServer.Join("Other");
@@ -386,7 +386,7 @@ public class VehicleTests
 	}
 
 	[Fact]
-	public void J41_A_fallen_car_goes_back_to_the_map_spawn_crashing()
+	public void A_fallen_car_goes_back_to_the_map_spawn_crashing()
 	{
 		VehicleParent vp = Solo();
 		vp.transform.position = new Vector3(30, -60, 30);
@@ -398,7 +398,7 @@ public class VehicleTests
 	}
 
 	[Fact]
-	public void J57_Tank_turret_fires_a_shell_once_per_reload()
+	public void Tank_turret_fires_a_shell_once_per_reload()
 	{
 		VehicleParent vp = Solo(6);
 		EvtenoTurret turret = vp.transform.Find("Turret").GetComponent<EvtenoTurret>();
@@ -417,7 +417,7 @@ public class VehicleTests
 	}
 
 	[Fact]
-	public void J43_Camera_rig_sits_on_the_car_at_9_plus_zoom()
+	public void Camera_rig_sits_on_the_car_at_9_plus_zoom()
 	{
 		VehicleParent vp = Solo();
 		CameraScript cam = ControlScript.camScript;
@@ -431,7 +431,7 @@ public class VehicleTests
 	}
 
 	[Fact]
-	public void J44_Camera_free_look_in_car_view_boost_fov_and_crash_zoom()
+	public void Camera_free_look_in_car_view_boost_fov_and_crash_zoom()
 	{
 		VehicleParent vp = Solo();
 		CameraScript cam = ControlScript.camScript;
@@ -468,7 +468,7 @@ public class VehicleTests
 	}
 
 	[Fact]
-	public void J45_Camera_follows_goes_in_car_detaches_and_orbits_without_target()
+	public void Camera_follows_goes_in_car_detaches_and_orbits_without_target()
 	{
 		VehicleParent vp = Solo();
 		CameraScript cam = ControlScript.camScript;
@@ -494,7 +494,7 @@ public class VehicleTests
 	}
 
 	[Fact]
-	public void J46_Wheel_setup_by_wheel_count_sizes_the_tyre_capsules()
+	public void Wheel_setup_by_wheel_count_sizes_the_tyre_capsules()
 	{
 		VehicleParent vp = Solo();
 		CarWheelColScript front = vp.wheelColScripts[0];
@@ -533,7 +533,7 @@ public class VehicleTests
 	}
 
 	[Fact]
-	public void J47_Hard_hit_dents_meshes_collider_and_nodes_then_springs_back()
+	public void Hard_hit_dents_meshes_collider_and_nodes_then_springs_back()
 	{
 		VehicleParent vp = Solo();
 		CarDamage damage = vp.GetComponent<CarDamage>();
@@ -562,7 +562,7 @@ public class VehicleTests
 	}
 
 	[Fact]
-	public void J48_Spikes_pop_tyres_sparks_follow_the_rim_and_repair_mends_them()
+	public void Spikes_pop_tyres_sparks_follow_the_rim_and_repair_mends_them()
 	{
 		VehicleParent vp = Solo();
 		Ground(vp, Game.Get<Collider>("ClassicMap/Spikes"));
@@ -586,7 +586,7 @@ public class VehicleTests
 	}
 
 	[Fact]
-	public void J49_Skids_lay_tire_marks_that_fade_after_their_time()
+	public void Skids_lay_tire_marks_that_fade_after_their_time()
 	{
 		VehicleParent vp = Solo();
 		Collider ground = Solid("Ground");
@@ -623,7 +623,7 @@ public class VehicleTests
 	}
 
 	[Fact]
-	public void J50_Gizmos_draw_without_error()
+	public void Gizmos_draw_without_error()
 	{
 		VehicleParent vp = Solo();
 		string log = Game.Output(() =>
@@ -636,7 +636,7 @@ public class VehicleTests
 	}
 
 	[Fact]
-	public void J51_Pickups_refuel_boost_and_repair_and_disappear()
+	public void Pickups_refuel_boost_and_repair_and_disappear()
 	{
 		VehicleParent vp = Solo();
 		vp.fuel = 0.9f;
@@ -651,7 +651,7 @@ public class VehicleTests
 	}
 
 	[Fact]
-	public void J52_Garage_door_opens_and_closes_for_the_car_each_time()
+	public void Garage_door_opens_and_closes_for_the_car_each_time()
 	{
 		VehicleParent vp = Solo();
 		GarageDoor garage = Game.Get<GarageDoor>("ClassicMap/GarageDoor");
@@ -671,7 +671,7 @@ public class VehicleTests
 	}
 
 	[Fact]
-	public void J53_Platform_spins_and_carries_the_car()
+	public void Platform_spins_and_carries_the_car()
 	{
 		VehicleParent vp = Solo();
 		basicrotation platform = Game.Get<basicrotation>("ClassicMap/RotatingPlatform");
@@ -696,7 +696,7 @@ public class VehicleTests
 	}
 
 	[Fact]
-	public void J54_Jump_pad_launches_the_tank_then_it_crashes()
+	public void Jump_pad_launches_the_tank_then_it_crashes()
 	{
 		VehicleParent vp = Solo(6);
 		Assert.Equal(11, Cs.jumpScript.VehicleNum);
@@ -728,7 +728,7 @@ public class VehicleTests
 	}
 
 	[Fact]
-	public void J42_Fire_button_fires_the_tanks_turret_only()
+	public void Fire_button_fires_the_tanks_turret_only()
 	{
 		Solo(6, () => PlayerPrefs.SetInt("MultiPlayerVehicle", 11));
 		Assert.False(Cs.tankFireButton.activeSelf);
